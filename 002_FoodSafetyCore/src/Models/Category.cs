@@ -5,10 +5,10 @@ using System.Linq;
 using Newtonsoft.Json;
 
 using Cirrious.CrossCore;
+using Cirrious.CrossCore.Core;
 using Cirrious.MvvmCross.ViewModels;
 using FoodSafety.Core.Services;
 using System.Linq.Expressions;
-using FoodSafety.Core.Services.Serialisation;
 using Newtonsoft.Json.Linq;
 using FoodSafety.Core.Controllers;
 

@@ -196,7 +196,7 @@ namespace FoodSafety.Core.ViewModels
                                     {
                                         categoryCode = CategoryCode,
                                         taskNumber = Task.TaskNumber,
-                                        endpoint = "employeeSignOff"
+                                        signatureType = "employeeSignOff"
                                     });
                             }
                             else

@@ -5,7 +5,6 @@ using FoodSafety.Core.Controllers;
 using FoodSafety.Core.Messages;
 using FoodSafety.Core.Services;
 using FoodSafety.Core.ViewModels.Tab;
-using FoodSafety.Core.ViewModels.Interfaces;
 
 namespace FoodSafety.Core.ViewModels
 {

@@ -14,7 +14,6 @@ using FoodSafety.Core.ViewModels.Helpers;
 
 using FoodSafety.Core.Services;
 using FoodSafety.Core.Controllers;
-using FoodSafety.Core.Repositories;
 using FoodSafety.Core.Entities;
 using FoodSafety.Core.Messages;
 using FoodSafety.Core.Utilities;
@@ -206,8 +205,9 @@ namespace FoodSafety.Core.ViewModels.Tab
 
 		public void DoManagerSignatureClick(Category category)
 		{
-			// Sign-off covers the whole category, so task is empty and action selects the mode.
-			var bundle = new { category = category.Code, task = "", action = "categorySignOff" };
+			// Sign-off covers the whole category, so the task number is empty and signatureType
+			// selects the mode.
+			var bundle = new { categoryCode = category.Code, taskNumber = "", signatureType = "categorySignOff" };
 			ShowViewModel<SignatureViewModel>(bundle);
 
 			RefreshCommand();
@@ -217,7 +217,7 @@ namespace FoodSafety.Core.ViewModels.Tab
 		{
 			// groupPos indexes the controller's AllCategories, not this view's Categories. An
 			// out-of-range position throws.
-			var bundle = new { category = TasksController.Instance.AllCategories[groupPos].Code, task = task.TaskNumber, action = "invalidateTask" };
+			var bundle = new { categoryCode = TasksController.Instance.AllCategories[groupPos].Code, taskNumber = task.TaskNumber, signatureType = "invalidateTask" };
 			ShowViewModel<SignatureViewModel>(bundle);
 
 			RefreshCommand();

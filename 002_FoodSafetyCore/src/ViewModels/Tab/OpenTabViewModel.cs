@@ -13,7 +13,6 @@ using FoodSafety.Core.ViewModels.Helpers;
 
 using FoodSafety.Core.Controllers;
 using FoodSafety.Core.Services;
-using FoodSafety.Core.Repositories;
 using FoodSafety.Core.Messages;
 using FoodSafety.Core.Utilities;
 

@@ -6,7 +6,6 @@ using System;
 using System.Threading.Tasks;
 using FoodSafety.Core.Entities;
 using FoodSafety.Core.Controllers;
-using FoodSafety.Core.Models.Factory;
 using FoodSafety.Core.Services;
 using FoodSafety.Core.ViewModels.Helpers;
 using Cirrious.MvvmCross.Plugins.Messenger;
@@ -103,7 +102,7 @@ namespace FoodSafety.Core.ViewModels.Tab
             await new TargetActiveEntity().SetTarget(updateCompletion, failure, targetType.Name, targetType.Inactive, true);
 
             // Keeps the indicator and IsLoading up for a further 500 ms after SetTarget returns.
-            await Task.Delay(500);
+            await System.Threading.Tasks.Task.Delay(500);
             SessionController.Instance.IsLoading = false;
             Indicator.HideIndicator();
         }
@@ -126,7 +125,7 @@ namespace FoodSafety.Core.ViewModels.Tab
             // failure action above, so Inactive is flipped back only on that path.
             await new TargetActiveEntity().SetTarget(null, updateCompletion, target.Name, target.Inactive, false);
 
-            await Task.Delay(500);
+            await System.Threading.Tasks.Task.Delay(500);
             SessionController.Instance.IsLoading = false;
             Indicator.HideIndicator();
         }

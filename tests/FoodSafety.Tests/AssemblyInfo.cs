@@ -1,0 +1,4 @@
+using Xunit;
+
+// The programs under test keep static state (IoC, messenger, Forms, the Android stand-in).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
