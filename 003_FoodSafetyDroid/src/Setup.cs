@@ -17,6 +17,7 @@ using FoodSafety.Core;
 using FoodSafety.Core.Services;
 using FoodSafety.Core.Utilities;
 using FoodSafety.Droid.Services;
+using FoodSafety.Droid.Utility;
 
 namespace FoodSafety.Droid
 {

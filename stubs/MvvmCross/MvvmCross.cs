@@ -306,8 +306,9 @@ namespace Cirrious.MvvmCross.Platform
     using Cirrious.MvvmCross.ViewModels;
 
     /// <summary>
-    /// Start-up in MvvmCross's order: trace, IoC, main-thread dispatcher, application, plugins,
-    /// the application's Initialize, the view presenter, value converters, then the last chance.
+    /// Start-up in MvvmCross's order: trace, IoC, main-thread dispatcher, platform services,
+    /// application, plugins, the application's Initialize, the view presenter, value converters,
+    /// then the last chance.
     /// </summary>
     public abstract class MvxSetup
     {
@@ -316,6 +317,7 @@ namespace Cirrious.MvvmCross.Platform
             MvxTrace.Initialize(CreateDebugTrace());
             MvxSimpleIoCContainer.Initialize();
             Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(CreateMainThreadDispatcher());
+            InitializePlatformServices();
             Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
             var pluginManager = new MvxPluginManager();
             Mvx.RegisterSingleton<IMvxPluginManager>(pluginManager);
@@ -335,6 +337,11 @@ namespace Cirrious.MvvmCross.Platform
         protected virtual IMvxTrace CreateDebugTrace() => null;
 
         protected abstract IMvxMainThreadDispatcher CreateMainThreadDispatcher();
+
+        /// <summary>Where a platform registers its own services, right after the dispatcher.</summary>
+        protected virtual void InitializePlatformServices()
+        {
+        }
 
         protected abstract IMvxApplication CreateApp();
 

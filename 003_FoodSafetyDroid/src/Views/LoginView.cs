@@ -124,9 +124,9 @@ namespace FoodSafety.Droid.Views
             // left to attach to.
             if (!IsFinishing)
             {
-                // The dialog shows the sender's string form. The fallback text is used only when
-                // ToString returns null.
-                string responseMessage = message.Sender.ToString();
+                // The dialog shows the server's message. The fallback text is used only when
+                // there is none.
+                string responseMessage = message.Message;
 
                 RunOnUiThread(() =>
                 {

@@ -18,11 +18,9 @@ using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Droid.Views;
 using Cirrious.MvvmCross.Binding.BindingContext;
 using FoodSafety.Droid.Views.Dialogs;
-using FoodSafety.Droid.ViewAdapters;
 using FoodSafety.Core.Utilities;
 using FoodSafety.Droid.Utility;
 using FoodSafety.Core.Controllers;
-using FoodSafety.Core.Controllers.Task;
 using FoodSafety.Droid.Views.Frags;
 
 namespace FoodSafety.Droid.Views

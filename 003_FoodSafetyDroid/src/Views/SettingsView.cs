@@ -11,7 +11,6 @@ using Cirrious.CrossCore;
 
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Core.Messages;
-using FoodSafety.Core.Utility;
 
 using Cirrious.MvvmCross.Plugins.Messenger;
 using Cirrious.MvvmCross.Binding.BindingContext;

@@ -2,9 +2,6 @@ using Android.OS;
 using Android.Views;
 
 using FoodSafety.Core.ViewModels.Tab;
-using FoodSafety.Droid.Views.Frags.List.Adapter;
-using FoodSafety.Core.Utility;
-using FoodSafety.Core.ViewModels.List;
 
 using Cirrious.MvvmCross.ViewModels;
 using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
