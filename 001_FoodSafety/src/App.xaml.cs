@@ -17,7 +17,6 @@ using System.Net.Http;
 using Xamarin.Forms.Xaml;
 using FoodSafety.CustomControls;
 using FoodSafety.Views;
-using FoodSafety.ViewModels.Input;
 using FoodSafety.Entities;
 using FoodSafety.Wrappers.Interface;
 using FoodSafety.Wrappers;

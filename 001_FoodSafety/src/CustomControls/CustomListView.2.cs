@@ -5,7 +5,7 @@ namespace FoodSafety.CustomControls
     /// <summary>
     /// In case any item added in listview, to implement the deselct item.
     /// </summary>
-    public class CustomListView : ListView
+    public partial class CustomListView : ListView
     {
         public CustomListView() : base(ListViewCachingStrategy.RecycleElement)
         {

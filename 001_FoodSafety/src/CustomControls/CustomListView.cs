@@ -7,7 +7,7 @@ namespace FoodSafety.CustomControls
     /// Plain ListView subclass; the report page uses it with header and footer bound to the page
     /// view model.
     /// </summary>
-    public class CustomListView : ListView
+    public partial class CustomListView : ListView
     {
     }
 }

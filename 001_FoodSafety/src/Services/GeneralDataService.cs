@@ -43,7 +43,7 @@ namespace FoodSafety.Services
                 LAST_UPDATE_DATE = _applicationContextService.CurrentDateTime,
                 USERNAME = _applicationContextService.LoggedInUser?.UserName,
                 USER_ID = _applicationContextService.LoggedInUser?.PartnerId ?? default(int),
-                LANGUAGE = _applicationContextService.SelectedLanguage == Common.Enums.Language.EN ? 1 : 0,
+                LANGUAGE = _applicationContextService.SelectedLanguage == Common.Enums.SelectedLanguage.English ? 1 : 0,
                 PROCESSED = false,
                 TIMEZONE = Helpers.GetCurrentLocalUtcTimeZoneOffset()
             });
@@ -130,7 +130,7 @@ namespace FoodSafety.Services
             var plagueOrDisease = _userDataWrapper.LoadAll<FSA_PLAGUES_DISEASES>()
                                                   .FirstOrDefault(x => x.SCIENTIFIC_NAME == barcode);
 
-            return _applicationContextService.SelectedLanguage == Common.Enums.Language.EN ? plagueOrDisease?.DESCRIPTION_EN : plagueOrDisease?.DESCRIPTION_ES;
+            return _applicationContextService.SelectedLanguage == Common.Enums.SelectedLanguage.English ? plagueOrDisease?.DESCRIPTION_EN : plagueOrDisease?.DESCRIPTION_ES;
         }
 
         /// <summary>

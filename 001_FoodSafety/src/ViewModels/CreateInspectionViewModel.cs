@@ -339,6 +339,8 @@ namespace FoodSafety.ViewModels
             }
         }
 
+        public Task Initialize() => Task.CompletedTask;
+
         /// <summary>
         /// Initializes the view model with the given inspection.
         /// </summary>

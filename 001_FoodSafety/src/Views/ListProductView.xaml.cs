@@ -23,6 +23,7 @@ namespace FoodSafety.Views
             BindablePage = this;
         }
         public Xamarin.Forms.Page BindablePage { get; }
+        public Task Initialize() => Task.CompletedTask;
 
         /// <summary>
         /// Loads the given application detail into the view model, whose ProductList feeds the

@@ -20,6 +20,7 @@ namespace FoodSafety.Views
         }
 
         public Page BindablePage { get; }
+        public Task Initialize() => Task.CompletedTask;
 
         /// <summary>
         /// Passes the caller's command to the view model to run when the selection changes.

@@ -20,6 +20,7 @@ namespace FoodSafety.Views
 		}
 
 		public Page BindablePage { get; }
+		public Task Initialize() => Task.CompletedTask;
 
 		public async Task Initialize(AsyncRelayCommand updateSelectedSampleLeafCommand)
 		{

@@ -42,7 +42,7 @@ namespace FoodSafety.Wrappers
       _connection = new SQLiteConnection(applicationContextService.SharedDatabasePath);
 
       // Implements the features mentioned in https://www.sqlite.org/wal.html to improve performance
-      _connection?.Query<object>("PRAGMA journal_mode=WAL");
+      _connection?.ExecuteScalar<string>("PRAGMA journal_mode=WAL");
       // SQLite defaults foreign keys off per connection, so they have to be enabled on each new
       // connection.
       _connection?.Execute("PRAGMA foreign_keys=ON");

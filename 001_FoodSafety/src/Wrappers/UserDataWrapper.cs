@@ -248,7 +248,7 @@ namespace FoodSafety.Wrappers
 			// connection is held at a time.
 			_connection?.Close();
 			_connection = new SQLiteConnection(_applicationContextService.UserDatabasePath, true);
-			_connection?.Query<object>(@"PRAGMA journal_mode=WAL");
+			_connection?.ExecuteScalar<string>(@"PRAGMA journal_mode=WAL");
 			_connection?.Execute(@"PRAGMA foreign_keys=ON");
 			_connection?.Execute(@"PRAGMA recursive_triggers=ON");
 		}

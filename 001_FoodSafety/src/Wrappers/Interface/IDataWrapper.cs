@@ -33,7 +33,7 @@ namespace FoodSafety.Wrappers.Interface
         /// Returns whether the sync succeeded; syncNow asks for an immediate sync instead of a
         /// deferred one.
         /// </summary>
-        Task<bool> Sync(SyncParams syncParams, bool syncNow);
+        Task<bool> Sync(SyncParams syncParams, bool syncNow = true);
     }
 
 }

@@ -1,0 +1,9 @@
+namespace FoodSafety.Views.Interfaces
+{
+    /// <summary>
+    /// The list of pesticide applications.
+    /// </summary>
+    public interface IListApplicationView : IView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace FoodSafety.Views.Interfaces
+{
+    /// <summary>
+    /// The list of inspections.
+    /// </summary>
+    public interface IListInspectionView : IView
+    {
+    }
+}

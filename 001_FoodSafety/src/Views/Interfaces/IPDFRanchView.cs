@@ -1,0 +1,9 @@
+namespace FoodSafety.Views.Interfaces
+{
+    /// <summary>
+    /// The ranch choice for a PDF report.
+    /// </summary>
+    public interface IPDFRanchView : IView
+    {
+    }
+}
