@@ -113,6 +113,7 @@ namespace FoodSafety.Core.ViewModels
                 if (field.Values.Count != 0 && field.Values[0].Value == TaskField.DefaultDropDownString)
                 {
                     field.Values[0].Value = "[No value]";
+                    field.SelectedValue = field.Values[0];
                 }
             }
         }
