@@ -338,7 +338,19 @@ INSERT INTO FSA_LANGUAGE_TRANSLATOR (ID, ENGLISH_TEXT, SPANISH_TEXT, APPLICATION
   (8, 'Add Product', 'Agregar producto', 'FoodSafety', 'ListProduct', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
   (9, 'Last synced today at {0}', 'Última sincronización hoy a las {0}', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
   (10, 'Last synced yesterday at {0}', 'Última sincronización ayer a las {0}', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
-  (11, 'Last synced {0} at {1}', 'Última sincronización {0} a las {1}', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin');
+  (11, 'Last synced {0} at {1}', 'Última sincronización {0} a las {1}', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (12, 'Sync', 'Sincronizar', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (13, 'Sync in progress. Please try after sometime.', 'Sincronización en curso. Por favor, inténtelo más tarde.', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (14, 'No Application', 'No Aplicación', 'FoodSafety', 'ListApplication', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (15, 'Start Date', 'Fecha Inicial', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (16, 'Start Time', 'Hora Inicial', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (17, 'Trade Name', 'Nombre Comercial', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (18, 'Alt Ranch', 'Alt Rancho', 'FoodSafety', 'Common', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (19, 'Valve', 'Válvula / Llave', 'FoodSafety', 'Inspection', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (20, 'Sampling Point', 'Punto de Muestreo', 'FoodSafety', 'Inspection', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (21, 'Plague, Disease or Condition', 'Plaga, Enfermedad o Condición', 'FoodSafety', 'Inspection', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (22, 'Quantity or Value', 'Cantidad o Valor', 'FoodSafety', 'Inspection', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin'),
+  (23, 'Inspection Date', 'Fecha de Monitoreo', 'FoodSafety', 'Inspection', '2024-01-15 08:00:00.000', 'admin', '2024-01-15 08:00:00.000', 'admin');
 
 INSERT INTO FSA_PARTNER_DETAIL (PARTNER_DETAILID, PARTNER_ID, DSA_RANCHNAME, FECHA, PRODUCTCO, DOSIS, UNIT, METRICS, BLOQUES, ACRES, CREATION_DATE, CREATED_BY, LAST_UPDATE_DATE, LAST_UPDATED_BY, METRICS2, VARIEDAD, PLAGA, METODO, MACUINARIA, INTERVALO_DE_ENTRADA, DIAS_A_COSECHA, STARTTIME, ENDTIME, PESTICIDE, TECHNICIAN_NAME, TEMPERATURE, WEATHER_CONDITION, OPERATOR_NAME, FINALIDAD, ENDDATE, NOAPLICACION, POOLWEEKSTARTDATE, POOLWEEKENDDATE, ISRANCHAVAILABLE, LANDTYPE, TIMEZONE, HECTARE, DOSE_PER_HECTARE, ISSYNCED, PRODUCT) VALUES
   (1, 1, 'R101', '2024-03-05 00:00:00.000', 'Acramite 50WS', 404858, 4000000, 'lb', 'B1', 9880000, '2024-03-05 09:00:00.000', 'grower1', '2024-03-05 09:00:00.000', 'grower1', 'lb/acre', 'Albion', 'Two-spotted spider mite', 'Foliar', 'Aspersora de mochila', '12 h', '1', '07:00:00.0000000', '08:30:00.0000000', 'Bifenazate', 'Juan Pérez', 18, 'Soleado', 'Luis Gómez', 'Preventivo', '2024-03-05 00:00:00.000', 0, '2024-03-03 00:00:00.000', '2024-03-09 00:00:00.000', 1, 'NonOrg', '-06:00', 4000000, 1000000, 1, 'STRAW NonOrg');

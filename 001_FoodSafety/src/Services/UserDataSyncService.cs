@@ -105,6 +105,7 @@ namespace FoodSafety.Services
             // The blocking Zumero sync runs on a worker thread.
             await Task.Run(() => { ZumeroClient.Sync(userDatabasePath, string.Empty, SyncParams.URL, SyncParams.DBFile, SyncParams.Scheme, syncParams.User, syncParams.Password); });
             var endTime = _applicationContextService.CurrentDateTime;
+            TrackSyncEvent(syncParams.User, startTime, endTime);
             // Rows are marked synced only after Zumero returns without throwing.
             _syncService.UpdateSyncedStatus(userDatabasePath);
             Helpers.UpdateLastSyncedTime(syncParams.User, syncParams.Password);

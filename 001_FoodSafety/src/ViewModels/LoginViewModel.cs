@@ -227,16 +227,8 @@ namespace FoodSafety.ViewModels
 
                 // The same role rule as at start-up: two or more roles, or the user role, open the
                 // applications; the inspection role alone opens the inspections.
-                IView firstView;
-                if (user.Roles?.Count > 1 || user.Roles?.Contains("Food Safety User") == true)
-                {
-                    firstView = _unityContainer.Resolve<IListApplicationView>();
-                }
-                else if (user.Roles?.Contains("Food Safety Inspection") == true)
-                {
-                    firstView = _unityContainer.Resolve<IListInspectionView>();
-                }
-                else
+                var opensApplications = user.Roles?.Count > 1 || user.Roles?.Contains("Food Safety User") == true;
+                if (!opensApplications && user.Roles?.Contains("Food Safety Inspection") != true)
                 {
                     _applicationContextService.UserDatabasePath = string.Empty;
                     _dialogService.ShowMessage(PageTitle, _displayTextService.NoRolesAssigned, ToastNotificationType.Error);
@@ -249,6 +241,11 @@ namespace FoodSafety.ViewModels
                 _storageService.UserDetailEntity = IsRememberMe ? user : null;
                 _storageService.Configuration = IsRememberMe ? configuration : null;
 
+                // The page is built once the user is signed in, so its texts come from the user's
+                // translation table.
+                IView firstView = opensApplications
+                    ? (IView)_unityContainer.Resolve<IListApplicationView>()
+                    : _unityContainer.Resolve<IListInspectionView>();
                 _navigationService.SetRoot(firstView);
                 await firstView.Initialize();
             }

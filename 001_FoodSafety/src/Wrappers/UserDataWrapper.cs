@@ -181,6 +181,7 @@ namespace FoodSafety.Wrappers
 				});
 
 				var syncFinishTime = _applicationContextService.CurrentDateTime;
+				TrackSyncEvent(syncParams.User, syncStartTime, syncFinishTime);
 
 				_applicationContextService.IsForegroundSyncing = false;
 				// Records are marked as synced only after ZumeroClient.Sync returns without
