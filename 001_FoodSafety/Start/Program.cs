@@ -158,6 +158,9 @@ namespace FoodSafety.Start
                 all.Add(element);
                 foreach (var child in ((IElementController)element).LogicalChildren)
                     Walk(child);
+                foreach (var headerOrFooter in new[] { (element as ListView)?.HeaderElement, (element as ListView)?.FooterElement })
+                    if (headerOrFooter != null)
+                        Walk(headerOrFooter);
                 if (element is ListView list && list.ItemsSource != null)
                     foreach (var cell in list.TemplatedItems)
                         Walk(cell);

@@ -42,8 +42,8 @@ namespace FoodSafety.Services
                 // that the values compare equal.
                 var duplicateRecord = _userDataWrapper.LoadAll<FSA_INSPECTION_RECORDS>()
                     .FirstOrDefault(x =>
-                           (x.DSARANCH == inspection.Ranch && x.ISRANCHAVAILABLE == inspection.IsDSARanch ||
-                            x.ALTERNATIVE_RANCH == inspection.AltRanch && x.ISRANCHAVAILABLE == inspection.IsDSARanch) &&
+                           (inspection.IsDSARanch ? x.DSARANCH == inspection.Ranch : x.ALTERNATIVE_RANCH == inspection.AltRanch) &&
+                           x.ISRANCHAVAILABLE == inspection.IsDSARanch &&
                            x.VALVE == inspection.Valve &&
                            x.SAMPLED_LEAF == inspection.SampledLeaf &&
                            x.HOOP == (inspection.Hoop == null ? (int?)null : Helpers.ConvertStringToIntSafe(inspection.Hoop)) &&
@@ -127,6 +127,7 @@ namespace FoodSafety.Services
                     Ranch = x.DSARANCH,
                     Valve = x.VALVE,
                     AltRanch = x.ALTERNATIVE_RANCH,
+                    Photo = x.PHOTO,
                     IsEditable = x.INSPECTIONDATE >= _applicationContextService.CurrentDateTime.AddDays(-6),
                     Hoop = x.HOOP?.ToString(),
                     SamplePoint = x.SAMPLING_POINT?.ToString(),

@@ -154,10 +154,15 @@ namespace FoodSafety.ViewModels
             {
                 BeginBusy();
                 ProductDetail = product;
+                var measureUnit1 = product.MeasureUnit1;
+                var measureUnit2 = product.MeasureUnit2;
                 // Only pest details and the unit list are refreshed here. Measure units are not
                 // cleared and the active ingredient is not looked up again, so values saved with
                 // an existing product are kept.
                 GetPesticideDetails(product.TradeName);
+                // The new unit list makes its pickers drop the product's units: they are put back.
+                product.MeasureUnit2 = measureUnit2;
+                product.MeasureUnit1 = measureUnit1;
                 // The flag doubles as the mode: a new product shows Submit, and an existing one
                 // shows Edit.
                 SubmitText = product.AddToProductListOnSave ? _displayTextService.Submit : _displayTextService.Edit;

@@ -332,6 +332,8 @@ namespace FoodSafety.ViewModels
                     IsDSARanch = true;
                     StartTimeSpan = EndTimeSpan = _applicationContextService.CurrentDateTime.TimeOfDay;
                     ApplicationDetail.StartDate = ApplicationDetail.EndDate = _applicationContextService.CurrentDateTime.Date;
+                    // The dates raise no change of their own: the date pickers are told here.
+                    OnPropertyChanged(nameof(ApplicationDetail));
                     // SelectedRanch is empty rather than null, so SelectRanchText falls back to
                     // the prompt text. Submitting in this state fails the ranch check.
                     SelectedRanch = SelectedFinality = SelectedWeather = SelectedMethodOfApplication = string.Empty;

@@ -82,7 +82,7 @@ namespace FoodSafety.ViewModels
             {
                 BeginBusy();
                 // Keeps the full list for searching, and RanchEntityList is bound to a copy of it.
-                _ranchList = _lookupService.GetAllRanchEntityForPdfReport();
+                _ranchList = _lookupService.GetAllRanchEntityForPdfReport()?.ToList();
                 RanchEntityList = new ObservableCollection<PDFRanchEntity>(_ranchList);
             }
             catch (Exception ex)
