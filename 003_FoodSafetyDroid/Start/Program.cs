@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Input;
 using Android.Emulation;
 using Android.Widget;
+using Cirrious.MvvmCross.Droid.FullFragging.Fragments;
 using Cirrious.MvvmCross.Droid.Views;
 
 namespace FoodSafety.Droid.Start
@@ -20,8 +21,10 @@ namespace FoodSafety.Droid.Start
             "menu <item>         pick an item of the screen's options menu (e.g. menu Settings)\n" +
             "set <Name> <value>  what a bound field does: set the screen's view-model property\n" +
             "                    (e.g. set UserName emma)\n" +
-            "do <Name>           what a bound button does: run the screen's view-model command\n" +
-            "                    (e.g. do LoginCommand)\n" +
+            "do <Name> [row]     what a bound button or row does: run the screen's (on the main\n" +
+            "                    screen, the tab's) view-model command, for a task number or a\n" +
+            "                    step number of the task shown (e.g. do LoginCommand,\n" +
+            "                    do ShowTaskCommand 1001, do TaskPopupCommand 1)\n" +
             "back                press Back\n" +
             "network on|off      switch the phone's network\n" +
             "screen              show what the screen shows\n" +
@@ -93,9 +96,12 @@ namespace FoodSafety.Droid.Start
                     device.Run(() => property.SetValue(ViewModel(device), nameAndValue.Length > 1 ? nameAndValue[1] : ""));
                     break;
                 case "do":
-                    var command = ViewModel(device).GetType().GetProperty(argument)?.GetValue(ViewModel(device)) as ICommand
-                        ?? throw new InvalidOperationException("The view model has no command " + argument);
-                    device.Run(() => command.Execute(null));
+                    var nameAndRow = argument.Split(' ');
+                    var screen = device.Run(() => ScreenViewModel(device));
+                    var command = screen.GetType().GetProperty(nameAndRow[0])?.GetValue(screen) as ICommand
+                        ?? throw new InvalidOperationException("The view model has no command " + nameAndRow[0]);
+                    var row = nameAndRow.Length > 1 ? Row(screen, nameAndRow[1]) : null;
+                    device.Run(() => command.Execute(row));
                     break;
                 case "back":
                     device.PressBack();
@@ -113,6 +119,24 @@ namespace FoodSafety.Droid.Start
                 default:
                     throw new InvalidOperationException("Unknown command " + parts[0] + "; type help");
             }
+        }
+
+        /// <summary>On the main screen the current tab's view model, else the screen's.</summary>
+        static object ScreenViewModel(Device device)
+        {
+            var tabs = device.TopActivity?.FindViewById(Android.Resource.Id.TabHost) as TabHost;
+            return tabs == null ? ViewModel(device) : ((MvxFragment)device.TopActivity.FragmentManager.FindFragmentByTag(tabs.CurrentTabTag)).ViewModel;
+        }
+
+        /// <summary>The row a command is run for: a step of the task shown, else a task by its number.</summary>
+        static object Row(object screen, string number)
+        {
+            if (screen.GetType().GetProperty("Task")?.GetValue(screen) is Core.Models.Task shown)
+                return shown.Fields[int.Parse(number) - 1];
+            var controller = Core.Controllers.TasksController.Instance;
+            return controller.UserCategories.Concat(controller.UnassignedCategories).Concat(controller.AllCategories)
+                .SelectMany(c => c.Tasks).FirstOrDefault(t => t.TaskNumber == number)
+                ?? throw new InvalidOperationException("No task " + number);
         }
 
         static object ViewModel(Device device) =>
