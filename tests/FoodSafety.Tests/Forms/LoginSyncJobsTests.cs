@@ -89,6 +89,12 @@ namespace FoodSafety.Tests.Forms
                 app.LogInAs("supervisor1");
                 Assert.Contains("[page root] Listado de Aplicaciones (ListApplicationView)", app.Shown);
                 Assert.Equal(new[] { "Crear Aplicaciones", "Sincronizar", "Listado de Monitoreo", "Cerrar sesión" }, app.Page.ToolbarItems.Select(t => t.Text));
+                // The seeded table holds the Spanish of every text the application and inspection pages ask for.
+                app.Press("Crear Aplicaciones");
+                app.Press("Cancelar");
+                app.Press("Listado de Monitoreo");
+                app.Press("Registrar Monitoreo");
+                Assert.DoesNotContain(app.Rows<FSA_ERRORTABLE>(app.UserDatabase("supervisor1")), e => e.MESSAGE.StartsWith("Spanish text missing"));
 
                 app.Launch();
                 Assert.IsType<LoginView>(app.Page);
