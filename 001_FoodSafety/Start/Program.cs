@@ -6,6 +6,7 @@
 // from standard input, one command a line, until the input ends ("help" lists them).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -25,17 +26,23 @@ namespace FoodSafety.Start
     public static class Program
     {
         const string Help =
-            "type <field> <text>    type into the entry named or bound so (e.g. type Username grower1)\n" +
+            "type <field> <text>    type into the entry, editor or search bar named or bound so\n" +
+            "                       (e.g. type Username grower1; the second one bound so: type Email#2 ...)\n" +
+            "pick <field> <value>   pick an item of the picker named or bound so, or set a date or time picker\n" +
+            "                       (e.g. pick SelectedWeather Sunny, pick FromDate 2024-03-01, pick StartTimeSpan 07:30)\n" +
             "toggle <switch> on|off switch the switch named or bound so (e.g. toggle IsRememberMe on)\n" +
             "press <button>         press the button or toolbar item with that text or bound command\n" +
-            "                       (e.g. press Login, press SyncCommand)\n" +
+            "                       (e.g. press Login, press SyncCommand; the second one so: press +#2)\n" +
             "tap <text>             tap what shows that text, a list row or a label, or the label bound so\n" +
             "                       (e.g. tap Español, tap SelectRanchText, tap R101)\n" +
-            "answer ok|cancel       answer the confirm dialog in front\n" +
+            "answer ok|cancel       answer the confirm dialog in front, or the next one\n" +
+            "scan <code>            hold a code in front of the camera for the next scan\n" +
             "back                   press Back\n" +
             "network on|off         switch the phone's network\n" +
             "screen                 show what the page shows\n" +
             "quit";
+
+        static Task _pending = Task.CompletedTask;
 
         static readonly MethodInfo GetContext = typeof(BindableObject).GetMethod("GetContext", BindingFlags.NonPublic | BindingFlags.Instance);
 
@@ -122,6 +129,9 @@ namespace FoodSafety.Start
                     var toggle = Find<Switch>(nameAndText[0]);
                     HeadlessPlatform.Run(() => toggle.IsToggled = argument.EndsWith(" on"));
                     break;
+                case "pick":
+                    Pick(nameAndText[0], nameAndText.Length > 1 ? nameAndText[1] : "");
+                    break;
                 case "press":
                     Press(argument);
                     break;
@@ -130,7 +140,10 @@ namespace FoodSafety.Start
                     break;
                 case "answer":
                     Acr.UserDialogs.UserDialogs.Answer(argument == "ok");
-                    HeadlessPlatform.WaitIdle();
+                    Wait(_pending);
+                    break;
+                case "scan":
+                    ZXing.Mobile.MobileBarcodeScanner.Present(argument);
                     break;
                 case "back":
                     HeadlessPlatform.Run(() => HeadlessPlatform.Application.MainPage.Navigation.PopAsync());
@@ -182,30 +195,60 @@ namespace FoodSafety.Start
 
         /// <summary>True when the element is named so (x:Name) or one of its properties is bound to that path.</summary>
         public static bool Is(Element element, string nameOrBinding) =>
-            element.StyleId == nameOrBinding || element.GetType()
-                .GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)
-                .Where(field => field.FieldType == typeof(BindableProperty))
-                .Select(field => GetContext.Invoke(element, new[] { field.GetValue(null) }))
-                .Select(context => (context?.GetType().GetField("Binding")?.GetValue(context) as Binding)?.Path)
-                .Any(path => path == nameOrBinding || path?.EndsWith("." + nameOrBinding) == true);
+            element.StyleId == nameOrBinding || Paths(element).Any(path => path == nameOrBinding || path?.EndsWith("." + nameOrBinding) == true);
 
-        /// <summary>The first element of that kind on the page in front named or bound so.</summary>
-        public static T Find<T>(string nameOrBinding) where T : Element =>
-            Elements().OfType<T>().FirstOrDefault(element => Is(element, nameOrBinding))
-            ?? throw new InvalidOperationException("The page shows no " + typeof(T).Name + " " + nameOrBinding);
+        /// <summary>The paths the element's properties are bound to.</summary>
+        static IEnumerable<string> Paths(Element element) => element.GetType()
+            .GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)
+            .Where(field => field.FieldType == typeof(BindableProperty))
+            .Select(field => Path(element, (BindableProperty)field.GetValue(null)))
+            .Where(path => path != null);
 
-        /// <summary>Types the text into the entry named or bound so.</summary>
+        /// <summary>The path the element's property is bound to, or null.</summary>
+        static string Path(Element element, BindableProperty property) =>
+            (GetContext.Invoke(element, new object[] { property }) is object context ? context.GetType().GetField("Binding")?.GetValue(context) as Binding : null)?.Path;
+
+        /// <summary>The first element of that kind on the page in front named or bound so; "name#2" is the second one.</summary>
+        public static T Find<T>(string nameOrBinding) where T : Element => Find<T>(nameOrBinding, element => true);
+
+        static T Find<T>(string nameOrBinding, Func<T, bool> kind) where T : Element
+        {
+            var nameAndNumber = nameOrBinding.Split('#');
+            return Elements().OfType<T>().Where(kind).Where(element => Is(element, nameAndNumber[0]))
+                .Skip(nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) - 1 : 0).FirstOrDefault()
+                ?? throw new InvalidOperationException("The page shows no " + typeof(T).Name + " " + nameOrBinding);
+        }
+
+        /// <summary>Types the text into the entry, editor or search bar named or bound so.</summary>
         public static void Type(string nameOrBinding, string text)
         {
-            var entry = Find<Entry>(nameOrBinding);
+            var entry = Find<InputView>(nameOrBinding);
             HeadlessPlatform.Run(() => entry.Text = text);
+        }
+
+        /// <summary>Picks the item shown so in the picker named or bound so, or sets a date or time picker (yyyy-MM-dd, HH:mm).</summary>
+        public static void Pick(string nameOrBinding, string value)
+        {
+            var control = Find<View>(nameOrBinding, view => view is Picker || view is DatePicker || view is TimePicker);
+            HeadlessPlatform.Run(() =>
+            {
+                if (control is Picker picker)
+                    picker.SelectedIndex = picker.Items.Contains(value) ? picker.Items.IndexOf(value)
+                        : throw new InvalidOperationException(nameOrBinding + " has no item " + value);
+                else if (control is DatePicker datePicker)
+                    datePicker.Date = DateTime.Parse(value, CultureInfo.InvariantCulture);
+                else
+                    ((TimePicker)control).Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture);
+            });
         }
 
         /// <summary>Presses the button or toolbar item with that text or bound command, and waits for its command.</summary>
         public static void Press(string textOrBinding)
         {
-            var target = Elements().FirstOrDefault(e => (e as Button)?.Text == textOrBinding || (e as ToolbarItem)?.Text == textOrBinding)
-                ?? Elements().FirstOrDefault(e => (e is Button || e is ToolbarItem) && Is(e, textOrBinding))
+            var nameAndNumber = textOrBinding.Split('#');
+            var skip = nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) - 1 : 0;
+            var target = Elements().Where(e => (e as Button)?.Text == nameAndNumber[0] || (e as ToolbarItem)?.Text == nameAndNumber[0]).Skip(skip).FirstOrDefault()
+                ?? Elements().Where(e => (e is Button || e is ToolbarItem) && Is(e, nameAndNumber[0])).Skip(skip).FirstOrDefault()
                 ?? throw new InvalidOperationException("The page shows no button " + textOrBinding);
             if (target is Button button)
             {
@@ -252,9 +295,21 @@ namespace FoodSafety.Start
         static void Run(ICommand command, object parameter)
         {
             if (command is AsyncRelayCommand asyncCommand)
-                HeadlessPlatform.Run(() => asyncCommand.ExecuteAsync(parameter));
+                Wait(HeadlessPlatform.Run<Task>(() => asyncCommand.ExecuteAsync(parameter)));
             else if (command != null)
                 HeadlessPlatform.Run(() => command.Execute(parameter));
+        }
+
+        /// <summary>Waits for a command's work to end, unless it stops at a confirm dialog: "answer" then goes on waiting.</summary>
+        static void Wait(Task work)
+        {
+            _pending = work;
+            while (!((IAsyncResult)work).AsyncWaitHandle.WaitOne(20))
+                if (Acr.UserDialogs.UserDialogs.PendingConfirms > 0)
+                    return;
+            _pending = Task.CompletedTask;
+            work.GetAwaiter().GetResult();
+            HeadlessPlatform.WaitIdle();
         }
 
         static string Describe()
@@ -267,14 +322,23 @@ namespace FoodSafety.Start
                 lines.Add("  toolbar: " + string.Join(" | ", page.ToolbarItems.Select(t => t.Text)));
             foreach (var element in Elements().OfType<VisualElement>().Where(IsShown))
             {
-                if (element is Entry entry)
-                    lines.Add("  entry " + entry.StyleId + ": " + (entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
+                string Name(BindableProperty property) => " " + (element.StyleId ?? Path(element, property)) + ": ";
+                if (element is InputView entry)
+                    lines.Add("  entry" + Name(InputView.TextProperty) + ((entry as Entry)?.IsPassword == true ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
+                else if (element is Picker picker)
+                    lines.Add("  picker" + Name(Picker.SelectedItemProperty) + picker.SelectedItem + " (" + string.Join("|", picker.Items) + ")");
+                else if (element is DatePicker datePicker)
+                    lines.Add("  date" + Name(DatePicker.DateProperty) + datePicker.Date.ToString("yyyy-MM-dd"));
+                else if (element is TimePicker timePicker)
+                    lines.Add("  time" + Name(TimePicker.TimeProperty) + timePicker.Time.ToString(@"hh\:mm"));
                 else if (element is Switch toggle)
-                    lines.Add("  switch: " + (toggle.IsToggled ? "on" : "off"));
+                    lines.Add("  switch" + Name(Switch.IsToggledProperty) + (toggle.IsToggled ? "on" : "off"));
                 else if (element is Button button)
-                    lines.Add("  button: " + button.Text);
+                    lines.Add("  button: " + (string.IsNullOrEmpty(button.Text) ? Path(button, Button.CommandProperty) : button.Text));
                 else if (element is Label label && !string.IsNullOrEmpty(label.Text))
                     lines.Add("  " + label.Text);
+                else if (element is Label emptyLabel && emptyLabel.GestureRecognizers.Count > 0)
+                    lines.Add("  label" + Name(Label.TextProperty) + "(tap to choose)");
             }
 
             return string.Join(Environment.NewLine, lines);
