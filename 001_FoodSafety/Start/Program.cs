@@ -29,7 +29,7 @@ namespace FoodSafety.Start
             "type <field> <text>    type into the entry, editor or search bar named or bound so\n" +
             "                       (e.g. type Username grower1; the second one bound so: type Email#2 ...)\n" +
             "pick <field> <value>   pick an item of the picker named or bound so, or set a date or time picker\n" +
-            "                       (e.g. pick SelectedWeather Sunny, pick FromDate 2024-03-01, pick StartTimeSpan 07:30)\n" +
+            "                       (e.g. pick SelectedWeather Nublado, pick FromDate 2024-03-01, pick StartTimeSpan 07:30)\n" +
             "toggle <switch> on|off switch the switch named or bound so (e.g. toggle IsRememberMe on)\n" +
             "press <button>         press the button or toolbar item with that text or bound command\n" +
             "                       (e.g. press Login, press SyncCommand; the second one so: press +#2)\n" +
@@ -213,10 +213,16 @@ namespace FoodSafety.Start
 
         static T Find<T>(string nameOrBinding, Func<T, bool> kind) where T : Element
         {
-            var nameAndNumber = nameOrBinding.Split('#');
-            return Elements().OfType<T>().Where(kind).Where(element => Is(element, nameAndNumber[0]))
-                .Skip(nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) - 1 : 0).FirstOrDefault()
+            var (name, skip) = Numbered(nameOrBinding);
+            return Elements().OfType<T>().Where(kind).Where(element => Is(element, name)).Skip(skip).FirstOrDefault()
                 ?? throw new InvalidOperationException("The page shows no " + typeof(T).Name + " " + nameOrBinding);
+        }
+
+        /// <summary>The name, and how many elements so named to pass over: "name#2" names the second one.</summary>
+        static (string Name, int Skip) Numbered(string nameOrBinding)
+        {
+            var parts = nameOrBinding.Split('#');
+            return (parts[0], parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0);
         }
 
         /// <summary>Types the text into the entry, editor or search bar named or bound so.</summary>
@@ -245,10 +251,9 @@ namespace FoodSafety.Start
         /// <summary>Presses the button or toolbar item with that text or bound command, and waits for its command.</summary>
         public static void Press(string textOrBinding)
         {
-            var nameAndNumber = textOrBinding.Split('#');
-            var skip = nameAndNumber.Length > 1 ? int.Parse(nameAndNumber[1]) - 1 : 0;
-            var target = Elements().Where(e => (e as Button)?.Text == nameAndNumber[0] || (e as ToolbarItem)?.Text == nameAndNumber[0]).Skip(skip).FirstOrDefault()
-                ?? Elements().Where(e => (e is Button || e is ToolbarItem) && Is(e, nameAndNumber[0])).Skip(skip).FirstOrDefault()
+            var (name, skip) = Numbered(textOrBinding);
+            var target = Elements().Where(e => (e as Button)?.Text == name || (e as ToolbarItem)?.Text == name).Skip(skip).FirstOrDefault()
+                ?? Elements().Where(e => (e is Button || e is ToolbarItem) && Is(e, name)).Skip(skip).FirstOrDefault()
                 ?? throw new InvalidOperationException("The page shows no button " + textOrBinding);
             if (target is Button button)
             {
