@@ -963,28 +963,32 @@ namespace Android.App
                 Cancel();
         }
 
-        internal virtual string Describe() => Title + Fields(ContentView);
+        /// <summary>The title, then each text, field and button of the content that shows (a text with its colour).</summary>
+        internal virtual string Describe() => Title + Content(ContentView);
 
         /// <summary>The dialog as the screen shows it: title, message, fields, list and buttons.</summary>
         public override string ToString() => Describe();
 
-        /// <summary>The first text field in the dialog, or null.</summary>
-        public EditText Field => FirstField(ContentView);
-
-        static EditText FirstField(View view) =>
-            view as EditText ?? (view is ViewGroup group
-                ? Enumerable.Range(0, group.ChildCount).Select(i => FirstField(group.GetChildAt(i))).FirstOrDefault(f => f != null)
-                : null);
-
-        /// <summary>The text fields a view holds, as the screen shows them.</summary>
-        internal static string Fields(View view)
+        /// <summary>The first text field the dialog shows (one that takes typing first), or null.</summary>
+        public EditText Field
         {
-            if (view is EditText field)
-                return " | field \"" + field.Text + "\"" + (field.Enabled ? "" : " (read-only)");
-            if (view is ViewGroup group)
-                return string.Concat(Enumerable.Range(0, group.ChildCount).Select(i => Fields(group.GetChildAt(i))));
-            return "";
+            get
+            {
+                var fields = Shown(ContentView).OfType<EditText>().ToList();
+                return fields.FirstOrDefault(f => f.Enabled && f.Focusable) ?? fields.FirstOrDefault();
+            }
         }
+
+        /// <summary>The view and the views inside it, in order, leaving out those hidden.</summary>
+        internal static IEnumerable<View> Shown(View view) =>
+            view == null || view.Visibility != ViewStates.Visible ? Enumerable.Empty<View>()
+            : new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Shown(group.GetChildAt(i))) : Enumerable.Empty<View>());
+
+        /// <summary>The texts (with their colour), fields and buttons a view shows.</summary>
+        internal static string Content(View view) => string.Concat(Shown(view).Select(shown =>
+            shown is Button button ? " [" + button.Text + "]"
+            : shown is EditText field ? " | field \"" + field.Text + "\"" + (field.Enabled && field.Focusable ? "" : " (read-only)")
+            : shown is TextView text && text.Text != "" ? " | " + text.Text + (text.Background == null ? "" : " " + text.Background) : ""));
     }
 
     public class AlertDialog : Dialog
@@ -1052,9 +1056,9 @@ namespace Android.App
         }
 
         internal override string Describe() =>
-            Title + (message == null ? "" : ": " + message) + Fields(ContentView)
+            Title + (message == null ? "" : ": " + message) + Content(customView)
             + (items == null ? "" : " | list: " + string.Join(", ", items))
-            + string.Concat(Buttons.Select(b => " [" + b.Text + "]"));
+            + string.Concat(Buttons.Select(b => " [" + b.Text + (b.Enabled ? "" : " (disabled)") + "]"));
 
         public class Builder : Java.Lang.Object
         {

@@ -346,11 +346,13 @@ namespace Android.Emulation
 
         // ---- what a user does ----
 
-        /// <summary>Presses the Back key: the dialog in front gets it first, else the activity in front.</summary>
+        /// <summary>Presses the Back key: an open context menu closes, else the dialog in front gets it, else the activity in front.</summary>
         public void PressBack() => Run(() =>
         {
             var dialog = ShowingDialog;
-            if (dialog != null)
+            if (contextMenu != null)
+                contextMenu = null;
+            else if (dialog != null)
                 dialog.OnBackKey();
             else
                 TopActivity?.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
@@ -359,19 +361,19 @@ namespace Android.Emulation
         /// <summary>Types into a field: its text becomes the given text.</summary>
         public void TypeText(TextView field, string text) => Run(() => field.Text = text);
 
-        /// <summary>Taps a view; a disabled or hidden one does not take the tap.</summary>
+        /// <summary>Taps a view; a disabled or hidden one ignores the tap, as on a phone.</summary>
         public void Click(View view) => Run(() =>
         {
-            if (!view.Enabled || view.Visibility != ViewStates.Visible)
-                throw new InvalidOperationException("The view " + view + " is not enabled and visible");
-            view.PerformClick();
+            if (view.Enabled && view.Visibility == ViewStates.Visible)
+                view.PerformClick();
         });
 
-        /// <summary>Presses the button with this label on the dialog in front.</summary>
+        /// <summary>Presses the button with this label on the dialog in front (its own buttons, else those of its content).</summary>
         public void PressButton(string label)
         {
-            var dialog = ShowingDialog as AlertDialog ?? throw new InvalidOperationException("No alert dialog is showing");
-            var button = dialog.Buttons.FirstOrDefault(b => b.Text == label)
+            var dialog = ShowingDialog ?? throw new InvalidOperationException("No dialog is showing");
+            var button = ((dialog as AlertDialog)?.Buttons ?? Enumerable.Empty<Button>()).Concat(Dialog.Shown(dialog.ContentView).OfType<Button>())
+                .FirstOrDefault(b => b.Text == label)
                 ?? throw new InvalidOperationException("The dialog '" + dialog.Title + "' has no button " + label);
             Click(button);
         }

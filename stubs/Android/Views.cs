@@ -92,6 +92,9 @@ namespace Android.Views
             }
             if (attrs.GetAttributeValue(XmlAttributeSet.AndroidNamespace, "enabled") == "false")
                 Enabled = false;
+            var background = attrs.GetAttributeValue(XmlAttributeSet.AndroidNamespace, "background");
+            if (background != null && background.StartsWith("#", StringComparison.Ordinal))
+                Background = Android.Graphics.Color.ParseColor(background);
         }
 
         public Context Context { get; }
