@@ -173,7 +173,7 @@ namespace FoodSafety.Droid.Start
                     break;
                 case "screen":
                     var tabs = Tabs(device);
-                    var shown = device.Run(() => device.TopActivity == null ? null : ScreenViewModel(device));
+                    var shown = device.Run(() => ScreenFragment(device)?.ViewModel ?? (device.TopActivity as IMvxAndroidView)?.ViewModel);
                     var options = device.Run(() => device.TopActivity?.OptionsMenu);
                     Console.WriteLine("[screen] " + device.TopActivity?.GetType().Name + ": " + device.TopActivity?.Title
                         + (tabs == null ? "" : " | tabs " + string.Join(", ", Enumerable.Range(0, tabs.TabWidget.ChildCount)
