@@ -65,9 +65,6 @@ namespace FoodSafety.Core.ViewModels
             Task = Category?.FindTask(taskNumber);
 			SignatureType = signatureType;
 
-			// Reset on each Init so that each screen instance can send its signature once.
-			signatureSent = false;
-
 			// && binds tighter than ||. The screen closes when the category is missing, when the
 			// signature type is null, or when invalidation has no task. A sign-off with no
 			// matching task continues.
@@ -102,19 +99,13 @@ namespace FoodSafety.Core.ViewModels
 			Messenger.Publish (new ClearSignatureMessage (this));
 		}
 
-		bool signatureSent;
-
 		void DoDoneCommand()
 		{
 			// When offline, the screen stays open so the user can try again.
 			if (ConnectionStatusService.IsOnline()) 
 			{			
-				// A second tap still closes the screen but does not publish the signature again.
-				if (!signatureSent) {
-					signatureSent = true;
-					Messenger.Publish (new SendEncodedSignatureMessage (this));
-				}
-				Close (this);
+				// The view sends a signed pad once and closes the screen; a blank pad leaves it open.
+				Messenger.Publish (new SendEncodedSignatureMessage (this));
 			} else {
 				Messenger.Publish (new ConnectionErrorMessage (this));
 			}

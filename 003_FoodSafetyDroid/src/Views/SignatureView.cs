@@ -51,6 +51,7 @@ namespace FoodSafety.Droid.Views
         /// dialog id this activity uses.
         /// </summary>
         private const int SignatureRequiredDialog = 1;
+        private bool signatureSending;
         #endregion
 
         #region Properties
@@ -181,6 +182,11 @@ namespace FoodSafety.Droid.Views
                 return;
             }
 
+            // Done tapped again while the signature is being sent sends nothing more.
+            if (signatureSending)
+                return;
+            signatureSending = true;
+
             Bitmap b;
             try
             {
@@ -206,8 +212,12 @@ namespace FoodSafety.Droid.Views
                 onlyData = null;
             }
 
+            // The screen closes as the send starts, so that the screen behind it is showing when the
+            // reply comes.
+            Finish();
+
             // SignatureType picks the destination. Any other value throws before the pad is
-            // cleared or the screen closes.
+            // cleared.
             switch (SignatureViewModel.SignatureType)
             {
                 case "invalidateTask":
@@ -238,15 +248,13 @@ namespace FoodSafety.Droid.Views
 
             try
             {
-                // The pad is cleared and the screen closed only after the send has been awaited.
+                // The pad is cleared only after the send has been awaited.
                 RunOnUiThread(SignaturePadView.Clear);
             }
             catch (ArgumentException e)
             {
                 MvxTrace.Trace(e.StackTrace);
             }
-
-            Finish();
         }
 
         #region UI Methods

@@ -206,6 +206,29 @@ namespace FoodSafety.Tests.Droid
         }
 
         [Fact]
+        public void BlankPadKeepsTheSignatureScreenOpenThenTheSignatureIsSentOnce()
+        {
+            using (var app = new DroidApp())
+            {
+                var manager = LogInAsManager(app).ManagerTabViewModel;
+                app.Phone.Run(() => manager.WrappedCategories[2].ManagerSignCommand.Execute(null));
+                var signature = (SignatureViewModel)app.ViewModel;
+
+                app.Phone.Run(() => signature.DoneCommand.Execute(null));
+                Assert.Equal("Signature required", app.Phone.ShowingDialog.Title);
+                app.Phone.PressButton("Okay");
+                Assert.IsType<SignatureView>(app.Phone.TopActivity);
+
+                // Done tapped twice: the second tap comes while the first send is under way.
+                var pad = app.Phone.TopActivity.FindViewById<SignaturePadView>(Resource.Id.SignaturePadView);
+                app.Phone.Run(() => pad.AddStroke(new PointF(100, 300), new PointF(700, 100)));
+                app.Phone.Run(() => { signature.DoneCommand.Execute(null); signature.DoneCommand.Execute(null); });
+                Assert.IsType<MainView>(app.Phone.TopActivity);
+                Assert.StartsWith("/9j/", (string)ServerData(app)["signOffs"].Single()["signature"]);
+            }
+        }
+
+        [Fact]
         public void J23_ManagerInvalidatesAnOpenTaskWithReasonTargetAndSignature()
         {
             using (var app = new DroidApp())
