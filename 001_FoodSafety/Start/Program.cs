@@ -126,7 +126,7 @@ namespace FoodSafety.Start
                     Type(nameAndText[0], nameAndText.Length > 1 ? nameAndText[1] : "");
                     break;
                 case "toggle":
-                    var toggle = Find<Switch>(nameAndText[0]);
+                    var toggle = Enabled(Find<Switch>(nameAndText[0]), "The switch " + nameAndText[0]);
                     HeadlessPlatform.Run(() => toggle.IsToggled = argument.EndsWith(" on"));
                     break;
                 case "pick":
@@ -228,14 +228,14 @@ namespace FoodSafety.Start
         /// <summary>Types the text into the entry, editor or search bar named or bound so.</summary>
         public static void Type(string nameOrBinding, string text)
         {
-            var entry = Find<InputView>(nameOrBinding);
+            var entry = Enabled(Find<InputView>(nameOrBinding), "The field " + nameOrBinding);
             HeadlessPlatform.Run(() => entry.Text = text);
         }
 
         /// <summary>Picks the item shown so in the picker named or bound so, or sets a date or time picker (yyyy-MM-dd, HH:mm).</summary>
         public static void Pick(string nameOrBinding, string value)
         {
-            var control = Find<View>(nameOrBinding, view => view is Picker || view is DatePicker || view is TimePicker);
+            var control = Enabled(Find<View>(nameOrBinding, view => view is Picker || view is DatePicker || view is TimePicker), "The picker " + nameOrBinding);
             HeadlessPlatform.Run(() =>
             {
                 if (control is Picker picker)
@@ -272,6 +272,7 @@ namespace FoodSafety.Start
                 ?? Elements().OfType<Label>().FirstOrDefault(l => Is(l, text))
                 ?? Elements().OfType<Label>().FirstOrDefault(l => l.Text?.Contains(text) == true)
                 ?? throw new InvalidOperationException("The page shows no " + text);
+            Enabled(label, text);
             var tap = HeadlessPlatform.Run(() =>
             {
                 for (Element element = label; element != null; element = element.Parent)
@@ -327,6 +328,7 @@ namespace FoodSafety.Start
                 lines.Add("  toolbar: " + string.Join(" | ", page.ToolbarItems.Select(t => t.Text)));
             foreach (var element in Elements().OfType<VisualElement>().Where(IsShown))
             {
+                var count = lines.Count;
                 string Name(BindableProperty property) => " " + (element.StyleId ?? Path(element, property)) + ": ";
                 if (element is InputView entry)
                     lines.Add("  entry" + Name(InputView.TextProperty) + ((entry as Entry)?.IsPassword == true ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
@@ -344,6 +346,8 @@ namespace FoodSafety.Start
                     lines.Add("  " + label.Text);
                 else if (element is Label emptyLabel && emptyLabel.GestureRecognizers.Count > 0)
                     lines.Add("  label" + Name(Label.TextProperty) + "(tap to choose)");
+                if (lines.Count > count && !IsEnabled(element) && !(element is Label plain && plain.GestureRecognizers.Count == 0))
+                    lines[count] += " (disabled)";
             }
 
             return string.Join(Environment.NewLine, lines);
@@ -351,5 +355,13 @@ namespace FoodSafety.Start
 
         static bool IsShown(VisualElement element) =>
             element.IsVisible && !(element.Parent is VisualElement parent && !IsShown(parent));
+
+        /// <summary>False when the control, or a layout that holds it, is disabled: a phone then takes no touch on it.</summary>
+        static bool IsEnabled(Element element) =>
+            !(element is VisualElement visual && !visual.IsEnabled) && !(element.Parent is Element parent && !IsEnabled(parent));
+
+        /// <summary>The control, refused when it is disabled.</summary>
+        static T Enabled<T>(T control, string name) where T : Element =>
+            IsEnabled(control) ? control : throw new InvalidOperationException(name + " is disabled");
     }
 }
