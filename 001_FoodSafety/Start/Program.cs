@@ -256,11 +256,7 @@ namespace FoodSafety.Start
                 ?? Elements().Where(e => (e is Button || e is ToolbarItem) && Is(e, name)).Skip(skip).FirstOrDefault()
                 ?? throw new InvalidOperationException("The page shows no button " + textOrBinding);
             if (target is Button button)
-            {
-                if (!button.IsEnabled)
-                    throw new InvalidOperationException("The button " + textOrBinding + " is disabled");
-                Run(button.Command, button.CommandParameter);
-            }
+                Run(Enabled(button, "The button " + textOrBinding).Command, button.CommandParameter);
             else
                 Run(((ToolbarItem)target).Command, ((ToolbarItem)target).CommandParameter);
         }
