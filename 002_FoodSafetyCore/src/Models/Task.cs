@@ -26,7 +26,7 @@ namespace FoodSafety.Core.Models
 	[JsonObject(MemberSerialization.OptIn)]
 	public class Task : IList<TaskField>, IMvxNotifyPropertyChanged
 	{
-		private string managerSignedWhen = "";
+		private string managerSignedWhen = "", managerSignedWhenStamp;
 		private string managerSignedWhom = "";
         string comment, managerComment, repackInformation, signature;
 		private bool shouldAlwaysRaiseInpcOnUserInterfaceThread = true;
@@ -88,12 +88,18 @@ namespace FoodSafety.Core.Models
 		public bool RootCauseAnalysisRequired { get; set; }
 	    [JsonProperty("managerSigned"), DefaultValue(false)]
 	    public bool ManagerSigned { get; set; }
+	    // JSON carries the stamp as the server sent it, so a stored or echoed task keeps it.
 	    [JsonProperty("managerSignedWhen")]
+	    private string ManagerSignedWhenStamp {
+            get { return managerSignedWhenStamp; }
+            set { ManagerSignedWhen = value; }
+	    }
 	    public string ManagerSignedWhen { 
             get { return managerSignedWhen; }
             set {
-                // Expects yyyyMMddHHmmss. Any other length, or null, stores "" so that
+                // Expects yyyyMMddHHmmss. Any other length, or null, shows "" so that
                 // SignedOffText can test for "". Non-digit characters make Int32.Parse throw.
+                managerSignedWhenStamp = value;
                 if(value != null && value.Length == 14) {
                     //20140218114445
 					var minute = Int32.Parse(value.Substring (4, 2));

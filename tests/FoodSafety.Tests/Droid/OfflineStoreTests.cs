@@ -29,12 +29,15 @@ namespace FoodSafety.Tests.Droid
 
                 var changed = store.TaskMatching("1001");
                 changed.Comment = "Fridge 2 was open";
+                changed.ManagerSigned = true;
+                changed.ManagerSignedWhen = "20261214093000";
                 store.UpdateTask(JObject.FromObject(changed));
                 Assert.Equal(0, store.UpdateTask((JObject)null));
                 store.AddAllTasksToCategory(category.Tasks, category);
 
                 Assert.True(store.TaskIsModified("1001"));
                 Assert.Equal("Fridge 2 was open", store.ModifiedTasks().Single().Comment);
+                Assert.Equal("Signed off 12/14/2026 9:30 AM", store.ModifiedTasks().Single().SignedOffText);
                 Assert.Equal(0, store.DeleteAllTasks());
                 Assert.Equal(0, store.TaskCount);
             }
