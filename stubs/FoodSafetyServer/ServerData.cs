@@ -232,7 +232,10 @@ namespace FoodSafetyServer
             return Pass("Task " + Str(changes, "taskNumber") + " saved");
         }
 
-        /// <summary>Tasks changed while offline: all of them are checked before any is kept.</summary>
+        /// <summary>
+        /// Tasks changed while offline: all of them are checked before any is kept. A manager's
+        /// change carries the manager comment, an employee's what Apply takes.
+        /// </summary>
         Reply SubmitOfflineChanges(JsonObject request)
         {
             var user = User(Str(request, "employee"));
@@ -247,7 +250,10 @@ namespace FoodSafetyServer
                 entries.Add(entry);
             }
             for (int i = 0; i < entries.Count; i++)
-                Apply(entries[i], changes[i]);
+                if (Bool(user, "manager"))
+                    entries[i]["task"]["managerComment"] = Str(changes[i], "managerComment");
+                else
+                    Apply(entries[i], changes[i]);
             Save();
             return Pass(entries.Count + " offline changes saved");
         }
@@ -352,7 +358,7 @@ namespace FoodSafetyServer
             var number = Str(changes, "taskNumber");
             entry = Entry(company, number);
             return Access(user, company) ?? (entry == null ? "Unknown task " + number : null)
-                ?? (Str(entry, "assignee") == Str(user, "employee") ? null : "Task " + number + " is not assigned to " + Str(user, "name"));
+                ?? (Str(entry, "assignee") == Str(user, "employee") || Bool(user, "manager") ? null : "Task " + number + " is not assigned to " + Str(user, "name"));
         }
 
         /// <summary>

@@ -19,8 +19,8 @@ namespace FoodSafety.Core.Entities
     internal class TaskChangesEntity : BaseConnectionEntity
     {
         /// <summary>
-        /// Serialized copy of the last task passed to SendChanges, kept so HandleNoDataConnection
-        /// can store it locally.
+        /// Serialized copy of the last task passed to SendChanges or SendManagerChanges, kept so
+        /// HandleNoDataConnection can store it locally.
         /// </summary>
         private JObject Task { get; set; }
         private Action SuccessCallBackAction { get; set; }
@@ -86,6 +86,7 @@ namespace FoodSafety.Core.Entities
             // failures to its caller only if this one ran earlier on the same instance.
             SuccessCallBackAction = successCallBackAction;
             FailureCallBackAction = failureCallBackAction;
+            Task = JObject.FromObject(task);
 
             var request =
                 new JObject
@@ -127,7 +128,7 @@ namespace FoodSafety.Core.Entities
         protected override void HandleNoDataConnection(string message)
         {
             var dataService = Mvx.Resolve<IDataService>();
-            // Stores the JObject captured in SendChanges for a later offline upload.
+            // Stores the JObject captured by the send for a later offline upload.
             dataService.UpdateTask(Task);
         }
     }

@@ -182,6 +182,26 @@ namespace FoodSafety.Tests.Droid
         }
 
         [Fact]
+        public void ManagerCommentDoneOfflineIsKeptThenSentOnRefresh()
+        {
+            using (var app = new DroidApp())
+            {
+                var manager = LogInAsManager(app).ManagerTabViewModel;
+                app.Phone.Run(() => manager.ShowTaskCommand.Execute(manager.WrappedCategories[1][0]));
+                var review = (ManagerTaskViewModel)app.ViewModel;
+                app.Phone.NetworkConnected = false;
+                app.Phone.Run(() => { review.Task.ManagerComment = "Door seal is worn"; review.DoneCommand.Execute(null); });
+                Assert.Equal("Connection problem", app.Phone.ShowingDialog.Title);
+                app.Phone.PressBack();
+                app.Phone.PressBack();
+
+                app.Phone.NetworkConnected = true;
+                app.Phone.PickMenuItem(Resource.Id.action_refresh);
+                Assert.Equal("Door seal is worn", (string)ServerTask(app, "1001")["managerComment"]);
+            }
+        }
+
+        [Fact]
         public void J22_ManagerSignsOffACategoryOnTheSignaturePad()
         {
             using (var app = new DroidApp())
