@@ -163,6 +163,8 @@ namespace FoodSafety.Core.Controllers
 
 			else
 			{
+				// Set before the re-login is awaited, so a call meanwhile is queued behind this pass.
+				isReplicating = true;
 				if (queuedValidation)
 				{
 					Indicator.ShowIndicator("Logging in", "Loading...");
@@ -239,7 +241,7 @@ namespace FoodSafety.Core.Controllers
 			{
 				SessionController.Instance.IsLoading = true;
 				isReplicating = false;
-				Replicate();
+				await Replicate();
 			}
 			catch(Exception e)
 			{

@@ -90,7 +90,7 @@ namespace FoodSafety.Core.Services.DataConnection
                 // PostStringAsync, because PostData posts to BaseUrl.
                 BaseUrl = new Uri(AppSettings.BaseUri);
 			}
-			catch (NullReferenceException e)
+			catch (Exception e) when (e is NullReferenceException || e is ArgumentNullException)
 			{
 				// base uri property does not exist - something wrong with shared preferences
 				Mvx.Trace(e.StackTrace);
