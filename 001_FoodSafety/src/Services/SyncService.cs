@@ -81,8 +81,8 @@ namespace FoodSafety.Services
                 DateTime poolWeekEndDateTime = poolWeekStartDateTime.AddDays(7).Subtract(TimeSpan.FromMinutes(1));
 
                 // Get Records which fall outside the pool week.
-                var recordsToBeDeleted = dataBaseConnection.Table<FSA_PARTNER_DETAIL>().ToList().Where(x => !(x.ISSYNCED ?? false) && x.ENDDATE.Add(x.ENDTIME.GetValueOrDefault().TimeOfDay) < poolWeekStartDateTime
-                || x.ENDDATE.Add(x.ENDTIME.GetValueOrDefault().TimeOfDay) > poolWeekEndDateTime)?.ToList();
+                var recordsToBeDeleted = dataBaseConnection.Table<FSA_PARTNER_DETAIL>().ToList().Where(x => !(x.ISSYNCED ?? false) && (x.ENDDATE.Add(x.ENDTIME.GetValueOrDefault().TimeOfDay) < poolWeekStartDateTime
+                || x.ENDDATE.Add(x.ENDTIME.GetValueOrDefault().TimeOfDay) > poolWeekEndDateTime))?.ToList();
                 if (recordsToBeDeleted != null && recordsToBeDeleted.Any())
                 {
                     foreach (FSA_PARTNER_DETAIL record in recordsToBeDeleted)

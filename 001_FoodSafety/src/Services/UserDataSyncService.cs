@@ -61,7 +61,7 @@ namespace FoodSafety.Services
                 var users = _sharedDataWrapper.LoadAll<FSA_SHAREDDATA>();
                 if (users != null)
                 {
-                    // Set before the loop so a foreground sync started meanwhile sees it; finally
+                    // Set before the loop so a foreground sync started meanwhile sees it; the catch
                     // clears it on errors too.
                     _applicationContextService.IsBackgroundSyncing = true;
                     foreach (var user in users)
@@ -72,9 +72,10 @@ namespace FoodSafety.Services
                     _applicationContextService.IsBackgroundSyncing = false;
                 }
             }
-            finally
+            catch
             {
                 _applicationContextService.IsBackgroundSyncing = false;
+                throw;
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using CommonServiceLocator;
 using FoodSafety.Models;
+using FoodSafety.Services.Interfaces;
 using FoodSafety.ViewModels;
 using FoodSafety.Views;
 using SQLite;
@@ -113,7 +115,10 @@ namespace FoodSafety.Tests.Forms
             using (var app = new FormsApp())
             {
                 // Logged in online yesterday, offline today: the list tells when it last synced.
+                // A record of next week, already synced from another phone, reaches this one.
                 app.LogInAs("grower1");
+                var nextWeek = DateTime.Today.AddDays(7);
+                app.Execute(app.ServerDatabase, "INSERT INTO FSA_PARTNER_DETAIL (PARTNER_ID, DSA_RANCHNAME, FECHA, ENDDATE, NOAPLICACION, ISRANCHAVAILABLE, ISSYNCED, CREATION_DATE, CREATED_BY, LAST_UPDATE_DATE, LAST_UPDATED_BY) VALUES (1, 'R102', ?1, ?1, 0, 1, 1, ?1, 'grower1', ?1, 'grower1')", nextWeek.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 app.Press("LogoutCommand");
                 MoveLastSyncBack(app, TimeSpan.FromDays(1));
                 app.Network = false;
@@ -140,6 +145,7 @@ namespace FoodSafety.Tests.Forms
                 var archived = Assert.Single(app.Rows<FSA_EXCEPTIONS>(app.ServerDatabase));
                 Assert.Equal(("R101", 1), (archived.DSA_RANCH, archived.PARTNER_ID));
                 Assert.Equal(0, app.Count(app.UserDatabase("grower1"), "SELECT count(*) FROM FSA_PARTNER_DETAIL WHERE DSA_RANCHNAME = 'R101' AND NOAPLICACION = 1"));
+                Assert.Contains(app.Rows<FSA_PARTNER_DETAIL>(app.UserDatabase("grower1")), r => r.FECHA == nextWeek);
             }
         }
 
@@ -202,6 +208,13 @@ namespace FoodSafety.Tests.Forms
                 foreach (var user in new[] { "grower1", "inspector1" })
                     Assert.Contains(app.Rows<FSA_PURPOSE>(app.UserDatabase(user)), p => p.PURPOSEOFAPP == "Cosecha");
                 Assert.All(app.Rows<FSA_SHAREDDATA>(app.SharedDatabase), u => Assert.Equal(DateTime.Today, u.LASTSYNCTIME?.Date));
+
+                // The interval comes round while a background sync still runs: that one goes on.
+                var context = ServiceLocator.Current.GetInstance<IApplicationContextService>();
+                context.IsBackgroundSyncing = true;
+                ServiceLocator.Current.GetInstance<IUserDataSyncService>().SyncAllUsersData().Wait();
+                Assert.True(context.IsBackgroundSyncing);
+                context.IsBackgroundSyncing = false;
             }
         }
 
