@@ -322,10 +322,11 @@ namespace FoodSafety.ViewModels
                     SelectedWeather = ApplicationDetail.WeatherCondition;
                     SelectedMethodOfApplication = ApplicationDetail.Metodo;
 
-                    // When an existing record is edited, the time pickers start at midnight rather
-                    // than at the stored times. The setters also overwrite StartDateTime and
-                    // EndDateTime with today's date at midnight.
-                    StartTimeSpan = EndTimeSpan = TimeSpan.Zero;
+                    // When an existing record is edited, the time pickers start at the stored
+                    // times (midnight when none is stored). The setters put today's date in front
+                    // of them in StartDateTime and EndDateTime.
+                    StartTimeSpan = ApplicationDetail.StartDateTime?.TimeOfDay ?? TimeSpan.Zero;
+                    EndTimeSpan = ApplicationDetail.EndDateTime?.TimeOfDay ?? TimeSpan.Zero;
                 }
                 else
                 {

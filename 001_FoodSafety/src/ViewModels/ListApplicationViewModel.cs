@@ -179,11 +179,11 @@ namespace FoodSafety.ViewModels
         {
             if (!string.IsNullOrWhiteSpace(_applicationContextService.Configuration?.BuildNumberOnServer))
             {
-                // Build numbers are compared as numbers, not strings. For example, "10" beats "9"
-                // here, though "9" would sort higher as text. Parsing uses the current culture, so
-                // the decimal separator follows the device locale.
-                if (Convert.ToDouble(_applicationContextService.Configuration?.BuildNumberOnServer) >
-                    Convert.ToDouble(_deviceInfoService.BuildNumber()))
+                // Build numbers are compared as versions, part by part, not as strings. For
+                // example, "10" beats "9" and "1.10" beats "1.9". The ".0" added makes a one-part
+                // number a version; the parts are read the same in every device locale.
+                if (Version.Parse(_applicationContextService.Configuration?.BuildNumberOnServer + ".0") >
+                    Version.Parse(_deviceInfoService.BuildNumber() + ".0"))
                 {
                     var confirmUpdate = await _dialogService.ConfirmAsync(PageTitle, _displayTextService.UpdateAvailable,
                         _displayTextService.Update, _displayTextService.NextTime);

@@ -141,9 +141,9 @@ namespace FoodSafety.ViewModels
 
             try
             {
-                // Only sites in the current, possibly filtered, list are counted, so a site that
-                // is ticked but hidden by the search is left out of the report.
-                var selectedRanches = RanchEntityList?.Where(x => x.IsSelected).ToList();
+                // Sites are counted from the full list, so a site that is ticked but hidden by the
+                // search is still in the report.
+                var selectedRanches = _ranchList?.Where(x => x.IsSelected).ToList();
                 // Covers both a null list (Initialize failed or has not run) and an empty
                 // selection. Either one shows the error notice instead of going back.
                 if (selectedRanches?.Any() != true)

@@ -57,6 +57,13 @@ namespace FoodSafety.Tests.Forms
                 Assert.Equal(0, Acr.UserDialogs.UserDialogs.PendingConfirms);
                 Assert.Contains("[open uri] https://play.google.com/store/apps/details?id=com.valvanix.foodsafetyapp", app.Shown);
                 Assert.IsType<ListApplicationView>(app.Page);
+
+                // An older build of several parts offers nothing, and the list loads.
+                app.Press("LogoutCommand");
+                app.Execute(app.ServerDatabase, "UPDATE FSA_CONFIGURATION SET ANDROID_BUILD_NUMBER = '0.9.1'");
+                app.Launch();
+                app.LogInAs("grower1");
+                Assert.Single(app.List("ApplicationDetailList").ItemsSource.Cast<object>());
             }
         }
 
@@ -96,10 +103,9 @@ namespace FoodSafety.Tests.Forms
                 Assert.IsType<CreateApplicationView>(app.Page);
                 Assert.Equal(("R101", "B1", "4", "Soleado", "Preventivo"), (app.Find<Label>("SelectRanchText").Text, app.Entry("Bloques").Text, app.Entry("Hectare").Text,
                     app.Find<Picker>("SelectedWeather").SelectedItem, app.Find<Picker>("SelectedFinality").SelectedItem));
-                // The pickers hold the date inside this week.
+                // The pickers hold the date inside this week and the record's times.
                 Assert.Equal(WeekStart, app.Find<DatePicker>("StartDate").Date);
-                SetTime(app, "StartTimeSpan", new TimeSpan(7, 0, 0));
-                SetTime(app, "EndTimeSpan", new TimeSpan(8, 0, 0));
+                Assert.Equal((new TimeSpan(7, 0, 0), new TimeSpan(8, 30, 0)), (app.Find<TimePicker>("StartTimeSpan").Time, app.Find<TimePicker>("EndTimeSpan").Time));
                 app.Press("SubmitCommand");
                 Assert.Equal(("Acramite 50WS", "Two-spotted spider mite"), (app.Find<Label>("TradeName").Text, app.Find<Label>("PestReason").Text));
                 app.Type("TotalAmount", "6");
@@ -413,7 +419,11 @@ namespace FoodSafety.Tests.Forms
                 app.Tap("RanchLabelText");
                 app.Press("SubmitCommand");
                 Assert.Equal("No Ranch Selected", app.LastToast);
-                app.Press("CancelCommand");
+                // A ticked ranch that the search hides is still picked.
+                PressInRow(app, "RanchEntityList", 0);
+                Search(app, "RanchSearched", "102");
+                app.Press("SubmitCommand");
+                Assert.Equal("R101", app.Find<Label>("RanchLabelText").Text);
 
                 app.Type("Email", "");
                 Assert.False(app.Button("GenerateReportCommand").IsEnabled);
