@@ -76,6 +76,7 @@ namespace FoodSafety.Entities
             {
                 _hectare = value;
                 OnPropertyChanged(nameof(Hectare));
+                OnPropertyChanged(nameof(Dosis));
                 // Pushes the new hectare into every product and recomputes each product's dose.
                 UpdateProductsOnHectareChange();
             }

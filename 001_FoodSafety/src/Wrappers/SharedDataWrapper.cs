@@ -146,7 +146,7 @@ namespace FoodSafety.Wrappers
         {
           // If a transaction is already open on this connection, this loop keeps checking without
           // delay until that transaction ends.
-          if (_connection.IsInTransaction)
+          if (_connection?.IsInTransaction == true)
           {
             continue;
           }

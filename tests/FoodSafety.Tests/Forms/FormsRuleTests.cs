@@ -127,6 +127,16 @@ namespace FoodSafety.Tests.Forms
             Assert.Equal(new[] { "Hoja vieja" }, lookups.GetAllSampleLeaf());
         }
 
+        [Fact]
+        public void Without_a_shared_database_path_the_shared_data_is_neither_read_nor_written()
+        {
+            var shared = new SharedDataWrapper(_context);
+
+            shared.Insert(new FSA_SHAREDDATA { USERNAME = "ana" });
+
+            Assert.Null(shared.LoadAll<FSA_SHAREDDATA>());
+        }
+
         private string UserDatabase(string userName)
         {
             var path = Path.Combine(_folder, userName + ".db3");
