@@ -44,14 +44,14 @@ namespace FoodSafety.Services
 
             // Builds the key matched against PERMITIDO_PARA, e.g. PRODUCT "Strawberry" with
             // LANDTYPE "NONORGANIC" gives "straw nonorg". NONORGANIC is tested before ORGANIC
-            // because it contains it. The Replace calls are case-sensitive, so a LANDTYPE like
-            // "Organic" passes the upper-case test but keeps its full text.
+            // because it contains it. The Replace calls work on the upper-cased text, so a
+            // LANDTYPE like "Organic" gives "org" too.
             string permitidoPara = (fsaMobJobs.PRODUCT.ToLowerInvariant().Replace("berry", string.Empty) +
                                     " " +
                                     (fsaMobJobs.LANDTYPE.ToUpperInvariant().Contains("NONORGANIC")
-                                        ? fsaMobJobs.LANDTYPE.Replace("NONORGANIC", "NonOrg")
+                                        ? fsaMobJobs.LANDTYPE.ToUpperInvariant().Replace("NONORGANIC", "NonOrg")
                                         : fsaMobJobs.LANDTYPE.ToUpperInvariant().Contains("ORGANIC")
-                                            ? fsaMobJobs.LANDTYPE.Replace("ORGANIC", "Org")
+                                            ? fsaMobJobs.LANDTYPE.ToUpperInvariant().Replace("ORGANIC", "Org")
                                             : string.Empty)).ToLowerInvariant();
             // The key always holds a space, so this check passes even when PRODUCT and LANDTYPE
             // add nothing; a key of just " " then matches any name with a space.

@@ -749,6 +749,7 @@ namespace FoodSafety.ViewModels
 
             try
             {
+                BeginBusy();
                 // Throws when permission is denied or the camera is unavailable, and the catch
                 // below shows that message instead of opening the camera.
                 await CheckPermission();

@@ -67,7 +67,7 @@ namespace FoodSafety.ViewModels
             ApplicationDetailCommand = new AsyncRelayCommand(ApplicationDetailCommandHandler);
 
             // The subscription is made here for the life of the view model. Only a language change
-            // is handled, and it re-raises just PDFReportText.
+            // is handled, and it re-raises the title and the toolbar and button texts.
             _applicationContextService.PropertyChanged += ApplicationContextService_OnPropertyChanged;
         }
 
@@ -415,6 +415,11 @@ namespace FoodSafety.ViewModels
         {
             if (e.PropertyName == nameof(_applicationContextService.SelectedLanguage))
             {
+                OnPropertyChanged(nameof(PageTitle));
+                OnPropertyChanged(nameof(CreateApplicationToolbarItemText));
+                OnPropertyChanged(nameof(SyncToolbarItemText));
+                OnPropertyChanged(nameof(ListOfInspectionToolbarItemText));
+                OnPropertyChanged(nameof(LogOutToolbarItemText));
                 OnPropertyChanged(nameof(PDFReportText));
             }
         }

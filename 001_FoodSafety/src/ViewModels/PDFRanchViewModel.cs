@@ -116,6 +116,12 @@ namespace FoodSafety.ViewModels
             {
                 _ranchSearched = value;
                 OnPropertyChanged(nameof(RanchSearched));
+                // With no full list (Initialize failed or has not run) there is nothing to filter.
+                if (_ranchList == null)
+                {
+                    return;
+                }
+
                 // Filters the full list kept in _ranchList rather than the visible list, so
                 // clearing the search restores every site. The match ignores case and can hit
                 // anywhere in the name, e.g. "val" matches "North Valley". Each call builds a new
