@@ -419,7 +419,9 @@ namespace FoodSafety.Tests.Forms
                 app.Tap("RanchLabelText");
                 app.Press("SubmitCommand");
                 Assert.Equal("No Ranch Selected", app.LastToast);
+                app.Press("CancelCommand");
                 // A ticked ranch that the search hides is still picked.
+                app.Tap("RanchLabelText");
                 PressInRow(app, "RanchEntityList", 0);
                 Search(app, "RanchSearched", "102");
                 app.Press("SubmitCommand");
