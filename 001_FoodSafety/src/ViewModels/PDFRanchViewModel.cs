@@ -116,6 +116,12 @@ namespace FoodSafety.ViewModels
             {
                 _ranchSearched = value;
                 OnPropertyChanged(nameof(RanchSearched));
+                // With no full list (Initialize failed or has not run) there is nothing to filter.
+                if (_ranchList == null)
+                {
+                    return;
+                }
+
                 // Filters the full list kept in _ranchList rather than the visible list, so
                 // clearing the search restores every site. The match ignores case and can hit
                 // anywhere in the name, e.g. "val" matches "North Valley". Each call builds a new
@@ -141,9 +147,9 @@ namespace FoodSafety.ViewModels
 
             try
             {
-                // Only sites in the current, possibly filtered, list are counted, so a site that
-                // is ticked but hidden by the search is left out of the report.
-                var selectedRanches = RanchEntityList?.Where(x => x.IsSelected).ToList();
+                // Sites are counted from the full list, so a site that is ticked but hidden by the
+                // search is still in the report.
+                var selectedRanches = _ranchList?.Where(x => x.IsSelected).ToList();
                 // Covers both a null list (Initialize failed or has not run) and an empty
                 // selection. Either one shows the error notice instead of going back.
                 if (selectedRanches?.Any() != true)
