@@ -180,9 +180,13 @@ namespace FoodSafety.Droid.Views
         /// <returns>True if menu is created.</returns>
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
+            // With no task loaded (see OnCreate) there is nothing to comment on: no menu shows.
+            if (null == EmployeeTaskViewModel.Task)
+                return false;
+
             var inflater = MenuInflater;
             // The full comment menu is used when the employee comment is set. A manager comment
-            // counts only when the session supports manager comments. Task must be non-null here.
+            // counts only when the session supports manager comments.
             if ((!string.IsNullOrEmpty(EmployeeTaskViewModel.Task.Comment)) || (SessionController.Instance.SupportsManagerComments
                 && !string.IsNullOrEmpty(EmployeeTaskViewModel.Task.ManagerComment)))
             {

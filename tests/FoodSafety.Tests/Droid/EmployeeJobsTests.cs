@@ -341,6 +341,22 @@ namespace FoodSafety.Tests.Droid
         }
 
         [Fact]
+        public void ACheckOpenedAfterItsTaskLeftTheListShowsNoMenu()
+        {
+            using (var app = new DroidApp())
+            {
+                var tab = LogInAsEmma(app).EmployeeTabViewModel;
+                var food = tab.Categories.Single(c => c.HasTask("1001"));
+
+                // A reload drops the task between the tap and the check opening.
+                app.Phone.Run(() => { tab.ShowTaskCommand.Execute(food.Tasks.Single(t => t.TaskNumber == "1001")); food.Tasks.Clear(); });
+
+                Assert.IsType<EmployeeTaskView>(app.Phone.TopActivity);
+                Assert.Equal(0, app.Phone.Run(() => app.Phone.TopActivity.OptionsMenu.Size()));
+            }
+        }
+
+        [Fact]
         public void J15_CompleteIsRefusedUntilTheStepsPassAndWhileOfflineThenSent()
         {
             using (var app = new DroidApp())
