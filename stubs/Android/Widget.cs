@@ -265,7 +265,12 @@ namespace Android.Widget
             return true;
         }
 
-        public bool CollapseGroup(int groupPos) => expanded.Remove(groupPos);
+        public bool CollapseGroup(int groupPos)
+        {
+            // As on Android, a view changes only on the UI thread (CalledFromWrongThreadException).
+            Context.Phone.CheckUiThread("touch a view");
+            return expanded.Remove(groupPos);
+        }
 
         public bool IsGroupExpanded(int groupPosition) => expanded.Contains(groupPosition);
 

@@ -4,8 +4,11 @@ using System.IO;
 using System.Linq;
 using Android.App;
 using Android.Widget;
+using Cirrious.CrossCore;
 using Cirrious.CrossCore.UI;
+using Cirrious.MvvmCross.Plugins.Messenger;
 using DeapExtensions.Binding.Droid.Views;
+using FoodSafety.Core.Messages;
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Droid;
 using FoodSafety.Droid.Views;
@@ -286,6 +289,12 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.Run(() => { fridges.TargetType.Inactive = false; fridges.TargetTypeInvertActivity.Execute(null); });
                 Assert.False((bool)ServerTarget(app, "Fridges")["inactive"]);
                 Assert.False(fridges.TargetType.Inactive);
+
+                // A switch-off reply handled on a worker thread collapses the group on the UI thread.
+                app.Phone.Run(() => list.ExpandGroup(0));
+                Mvx.Resolve<IMvxMessenger>().Publish(new SwitchToInactive(targets, 0));
+                app.Phone.WaitIdle();
+                Assert.False(list.IsGroupExpanded(0));
             }
         }
 

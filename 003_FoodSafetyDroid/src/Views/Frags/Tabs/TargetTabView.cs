@@ -93,9 +93,10 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             base.OnResume();
 
             connectionErrorToken = Messenger.SubscribeOnMainThread<ConnectionErrorMessage>(OnConnectionError);
-            // These two use plain Subscribe, so they run on the publishing thread. OnFailToSwitch
-            // posts its toast to the UI thread itself.
-            switchToInactive = Messenger.Subscribe<SwitchToInactive>(OnSwitchToInactive);
+            // OnSwitchToInactive touches the list, so it runs on the UI thread. FailToSwitch uses
+            // plain Subscribe and runs on the publishing thread; OnFailToSwitch posts its toast to
+            // the UI thread itself.
+            switchToInactive = Messenger.SubscribeOnMainThread<SwitchToInactive>(OnSwitchToInactive);
             failToSwitch = Messenger.Subscribe<FailToSwitch>(OnFailToSwitch);
         }
 
