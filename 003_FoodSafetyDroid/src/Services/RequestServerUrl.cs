@@ -82,6 +82,8 @@ namespace FoodSafety.Droid.Services
                 try
                 {
                     url.ToURI();
+                    // Each test disables Connect until the server found for this url enables it.
+                    ServerAlertDialog.GetButton((int)DialogButtonType.Positive).Enabled = false;
                     await new ServerEntity().TestServerConnection(UrlInputEditText.Text, LoginViewModel.Messenger);
 
                     var imm = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);

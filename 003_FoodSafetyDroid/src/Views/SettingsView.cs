@@ -178,6 +178,8 @@ namespace FoodSafety.Droid.Views
                     // the server cannot be reached.
                     settings.BaseUri = UrlInputEditText.Text.ToString(CultureInfo.InvariantCulture);
 
+                    // Each test disables Connect until OnServerFound enables it for this address.
+                    ServerAlertDialog.GetButton((int)DialogButtonType.Positive).Enabled = false;
                     await new ServerEntity().TestServerConnection(settings.BaseUri, SettingsViewModel.Messenger);
 
                     InputMethodManager imm = (InputMethodManager)GetSystemService(Context.InputMethodService);

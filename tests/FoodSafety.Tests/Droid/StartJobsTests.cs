@@ -52,6 +52,12 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.PressButton("Test");
                 Assert.Equal("Server found", app.Phone.LastToast);
                 Assert.True(connect.Enabled);
+                // A later test of a url that does not answer disables Connect until one answers.
+                app.Phone.TypeText(dialog.Field, app.ServerUrl + "/nothing-here");
+                app.Phone.PressButton("Test");
+                Assert.False(connect.Enabled);
+                app.Phone.TypeText(dialog.Field, app.ServerUrl);
+                app.Phone.PressButton("Test");
                 app.Phone.PressButton("Connect");
                 Assert.Null(app.Phone.ShowingDialog);
 
@@ -135,6 +141,11 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.TypeText(dialog.Field, newServer);
                 app.Phone.PressButton("Test");
                 Assert.Equal("Server found", app.Phone.LastToast);
+                app.Phone.TypeText(dialog.Field, newServer + "/nothing-here");
+                app.Phone.PressButton("Test");
+                Assert.False(dialog.Buttons.Single(b => b.Text == "Connect").Enabled);
+                app.Phone.TypeText(dialog.Field, newServer);
+                app.Phone.PressButton("Test");
                 app.Phone.PressButton("Connect");
                 Assert.Equal(newServer, settings.ConnectionUrl);
 
