@@ -72,6 +72,8 @@ namespace FoodSafety.Droid
 
         protected override void FillValueConverters(IMvxValueConverterRegistry registry)
         {
+            // The base registers the converters of ValueConverterAssemblies and ValueConverterHolders.
+            base.FillValueConverters(registry);
             // AddOrOverwrite replaces any converter already registered under "IsCheckedConverter",
             // so this instance is the one bindings get for that name.
             registry.AddOrOverwrite("IsCheckedConverter", new Core.IsCheckedConverter());

@@ -369,11 +369,13 @@ namespace Cirrious.CrossCore.Converters
             {
                 var converter = (IMvxValueConverter)Activator.CreateInstance(type);
                 AddOrOverwrite(type.Name, converter);
+                // Bindings name a converter without its "Mvx" head and its tail, e.g. Visibility.
+                var name = type.Name.StartsWith("Mvx", StringComparison.Ordinal) ? type.Name.Substring(3) : type.Name;
                 foreach (var suffix in new[] { "ValueConverter", "Converter" })
                 {
-                    if (type.Name.EndsWith(suffix, StringComparison.Ordinal))
+                    if (name.EndsWith(suffix, StringComparison.Ordinal))
                     {
-                        AddOrOverwrite(type.Name.Substring(0, type.Name.Length - suffix.Length), converter);
+                        AddOrOverwrite(name.Substring(0, name.Length - suffix.Length), converter);
                         break;
                     }
                 }

@@ -1,5 +1,7 @@
 using System.Linq;
 using Android.App;
+using Cirrious.CrossCore;
+using Cirrious.CrossCore.Converters;
 using FoodSafety.Core.Models;
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Droid;
@@ -24,6 +26,8 @@ namespace FoodSafety.Tests.Droid
             {
                 Assert.IsType<LoginView>(app.Phone.TopActivity);
                 Assert.DoesNotContain(app.Phone.Activities, a => a is SplashScreenView);
+                // The converter the layouts name (InvertedVisibility) is registered.
+                Assert.NotNull(Mvx.Resolve<IMvxValueConverterLookup>().Find("InvertedVisibility"));
                 var dialog = (AlertDialog)app.Phone.ShowingDialog;
                 Assert.Equal("Enter server url", dialog.Title);
                 Assert.Equal(new[] { "Test", "Connect" }, dialog.Buttons.Select(b => b.Text));
