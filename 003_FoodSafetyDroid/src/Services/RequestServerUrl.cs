@@ -38,7 +38,7 @@ namespace FoodSafety.Droid.Services
             {
                 AlertDialog.Builder builder = new AlertDialog.Builder(new ContextThemeWrapper(activity, Resource.Style.OrangeAlertDialogBox));
 
-                UrlInputEditText = new EditText(activity) { InputType = Android.Text.InputTypes.TextVariationUri };
+                UrlInputEditText = new EditText(activity) { InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri };
                 builder.SetTitle("Enter server url");
                 builder.SetView(UrlInputEditText);
                 builder.SetCancelable(false);

@@ -139,7 +139,7 @@ namespace FoodSafety.Droid.Views
 
                 // Prefilled with the current ConnectionUrl so the user edits it rather than
                 // retyping it.
-                UrlInputEditText = new EditText(this) { InputType = Android.Text.InputTypes.TextVariationUri, Text = SettingsViewModel.ConnectionUrl };
+                UrlInputEditText = new EditText(this) { InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri, Text = SettingsViewModel.ConnectionUrl };
                 ServerAlertDialog = BuildAlertDialog(builder);
 
                 // Show must precede SetAlertButtonClicks. An AlertDialog's buttons exist only once
