@@ -847,7 +847,12 @@ namespace Android.App
 
         public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
 
-        public void Dismiss() => Dialog?.Dismiss();
+        /// <summary>Closes the dialog and removes the fragment, as Android does even before the dialog shows.</summary>
+        public void Dismiss()
+        {
+            Dialog?.Dismiss();
+            Manager?.BeginTransaction().Remove(this).Commit();
+        }
     }
 
     /// <summary>A window over an activity: a title, a divider under it, and content.</summary>

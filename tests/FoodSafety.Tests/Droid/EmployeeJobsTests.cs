@@ -14,6 +14,7 @@ using FoodSafety.Core.Services;
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Droid;
 using FoodSafety.Droid.Views;
+using FoodSafety.Droid.Views.Dialogs;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -337,6 +338,11 @@ namespace FoodSafety.Tests.Droid
                 Assert.Equal("Comments", app.Phone.TopActivity.OptionsMenu.GetItem(0).Title);
                 app.Phone.PickMenuItem(Resource.Id.action_settings_manager);
                 Assert.Equal("Door left ajar", app.Phone.ShowingDialog.ContentView.FindViewById<EditText>(Resource.Id.textView_comment_mainView).Text);
+
+                // Rotated, Android recreates the dialog's fragment through its empty constructor.
+                app.Phone.PressBack();
+                app.Phone.Run(() => new CommentFragment().Show(app.Phone.TopActivity.FragmentManager, CommentFragment.TAG));
+                Assert.Null(app.Phone.ShowingDialog);
             }
         }
 

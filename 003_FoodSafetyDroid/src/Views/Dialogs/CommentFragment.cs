@@ -55,6 +55,13 @@ namespace FoodSafety.Droid.Views.Dialogs
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+            // Recreated by the system (rotation, a restored process) the fragment has lost its
+            // task and handler, so the dialog closes instead.
+            if (Task == null)
+            {
+                Dismiss();
+                return null;
+            }
             View mainView = inflater.Inflate(Resource.Layout.CommentDialogLayout, container, false);
             EditText managerContainer = mainView.FindViewById<EditText>(Resource.Id.textView_manager_comment_mainView);
             managerContainer.Text = Task.ManagerComment;
