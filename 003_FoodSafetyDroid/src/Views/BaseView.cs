@@ -24,9 +24,11 @@ namespace FoodSafety.Droid.Views
         {
             base.OnCreate(bundle);
             // Both events are process-wide. The first covers managed exceptions and the second
-            // covers exceptions raised through the Android runtime. They are attached on every
-            // OnCreate.
+            // covers exceptions raised through the Android runtime. The handlers are static and
+            // removed before they are added, so each is attached once however often OnCreate runs.
+            AppDomain.CurrentDomain.UnhandledException -= HandleUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += HandleUnhandledException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= HandleAndroidException;
             AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException;
         }
 
@@ -35,7 +37,7 @@ namespace FoodSafety.Droid.Views
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="args">The arguments.</param>
-        protected void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
+        protected static void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
         {
             // ExceptionObject is cast to Exception before it is logged and reported.
             Exception newExc = (Exception)args.ExceptionObject;
@@ -48,7 +50,7 @@ namespace FoodSafety.Droid.Views
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The RaiseThrowableEventArgs argument e.</param>
-        protected void HandleAndroidException(object sender, RaiseThrowableEventArgs e)
+        protected static void HandleAndroidException(object sender, RaiseThrowableEventArgs e)
         {
             Exception exc = e.Exception;
             // The trace is written before the report. Handled is left unset, so the exception

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Android.App;
 using Cirrious.CrossCore;
@@ -181,6 +183,32 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.PressBack();
                 app.Phone.PressButton("Log out");
                 Assert.Null(app.Phone.TopActivity);
+            }
+        }
+
+        [Fact]
+        public void ACrashIsReportedOnceHoweverManyScreensWereOpened()
+        {
+            using (var app = new DroidApp())
+            {
+                app.ConnectTo(app.ServerUrl);
+                app.LogIn("emma", "emma123");
+                var tab = ((MainViewModel)app.ViewModel).EmployeeTabViewModel;
+                app.Phone.Run(() => tab.ShowTaskCommand.Execute(tab.Categories[0].Tasks[0]));
+                app.Phone.PressBack();
+
+                var console = Console.Out;
+                var printed = new StringWriter();
+                Console.SetOut(printed);
+                try
+                {
+                    Assert.Throws<InvalidOperationException>(() => app.Phone.Run(() => throw new Exception("Boom")));
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Single(printed.ToString().Split('\n'), line => line.Contains("error Exception: Boom"));
             }
         }
 
