@@ -10,8 +10,8 @@ namespace FoodSafety.Droid.Utility
     public class AndroidDialogUtilities
     {
         /// <summary>
-        /// Attach this to Dialog.ShowEvent. The sender must be a Dialog. The title divider is
-        /// painted orange (RGB 255, 136, 0).
+        /// Attach this to Dialog.ShowEvent. The sender must be a Dialog. The title divider, where
+        /// the theme has one, is painted orange (RGB 255, 136, 0).
         /// </summary>
         public static void DialogShowEvent(object sender, EventArgs e)
         {
@@ -20,7 +20,7 @@ namespace FoodSafety.Droid.Utility
             int titleDivider = dialog.Context.Resources.GetIdentifier("android:id/titleDivider", null, null);
 
             View titleDividerView = dialog.FindViewById(titleDivider);
-            titleDividerView.SetBackgroundColor(new Color(255, 136, 0));
+            titleDividerView?.SetBackgroundColor(new Color(255, 136, 0));
         }
 
         /// <summary>

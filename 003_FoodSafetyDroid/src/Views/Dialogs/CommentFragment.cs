@@ -99,11 +99,12 @@ namespace FoodSafety.Droid.Views.Dialogs
             Dialog.SetTitle("Task Comment");
 
             Dialog.Context.SetTheme(Resource.Style.AppTheme_NoTitleBar_Dialog);
-            // The divider is a framework view found by its resource name at runtime.
+            // The divider is a framework view found by its resource name at runtime; a theme
+            // without one leaves nothing to colour.
             int titleDivider = Dialog.Context.Resources.GetIdentifier("android:id/titleDivider", null,
                 null);
             View titleDividerView = Dialog.FindViewById(titleDivider);
-            titleDividerView.SetBackgroundColor(Resources.GetColor(Resource.Color.pelteviadark_orange));
+            titleDividerView?.SetBackgroundColor(Resources.GetColor(Resource.Color.pelteviadark_orange));
 
             return mainView;
         }
