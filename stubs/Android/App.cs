@@ -222,7 +222,8 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Orientation = 0x80
+        Orientation = 0x80,
+        ScreenSize = 0x400
     }
 
     public enum ScreenOrientation

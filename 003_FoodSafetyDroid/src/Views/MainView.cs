@@ -24,7 +24,7 @@ namespace FoodSafety.Droid.Views
     /// <summary>
     /// Class for the MainView.
     /// </summary>
-    [Activity(Label = "@string/app_name", ConfigurationChanges = ConfigChanges.Orientation, Theme = "@style/OrangeTheme")]
+    [Activity(Label = "@string/app_name", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, Theme = "@style/OrangeTheme")]
     public class MainView : MvxTabsFragmentActivity
     {
         #region Enable backgound replication syncing
