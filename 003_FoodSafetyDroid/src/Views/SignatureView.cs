@@ -85,7 +85,7 @@ namespace FoodSafety.Droid.Views
             // than left without a pad.
             if (SignaturePadView == null)
             {
-                RunOnUiThread(() => Toast.MakeText(this, "Problem creating signature screen!  Try again!", ToastLength.Long));
+                RunOnUiThread(() => Toast.MakeText(this, "Problem creating signature screen!  Try again!", ToastLength.Long).Show());
                 Finish();
             }
             else
