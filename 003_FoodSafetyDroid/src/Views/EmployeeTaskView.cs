@@ -98,8 +98,8 @@ namespace FoodSafety.Droid.Views
         {
             base.OnStart();
             // Kept until OnDestroy, so bad-scan messages still reach this view while another
-            // activity covers it and it is paused.
-            badBarcodeScanToken = Messenger.SubscribeOnMainThread<BadBarcodeScanMessage>(OnBadBarcodeScan);
+            // activity covers it and it is paused. A restart keeps the one subscription.
+            badBarcodeScanToken = badBarcodeScanToken ?? Messenger.SubscribeOnMainThread<BadBarcodeScanMessage>(OnBadBarcodeScan);
         }
 
         protected override void OnResume()
