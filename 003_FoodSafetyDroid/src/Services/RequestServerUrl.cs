@@ -38,7 +38,7 @@ namespace FoodSafety.Droid.Services
             {
                 AlertDialog.Builder builder = new AlertDialog.Builder(new ContextThemeWrapper(activity, Resource.Style.OrangeAlertDialogBox));
 
-                UrlInputEditText = new EditText(activity) { InputType = Android.Text.InputTypes.TextVariationUri };
+                UrlInputEditText = new EditText(activity) { InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri };
                 builder.SetTitle("Enter server url");
                 builder.SetView(UrlInputEditText);
                 builder.SetCancelable(false);
@@ -82,6 +82,8 @@ namespace FoodSafety.Droid.Services
                 try
                 {
                     url.ToURI();
+                    // Each test disables Connect until the server found for this url enables it.
+                    ServerAlertDialog.GetButton((int)DialogButtonType.Positive).Enabled = false;
                     await new ServerEntity().TestServerConnection(UrlInputEditText.Text, LoginViewModel.Messenger);
 
                     var imm = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);

@@ -139,7 +139,7 @@ namespace FoodSafety.Droid.Views
 
                 // Prefilled with the current ConnectionUrl so the user edits it rather than
                 // retyping it.
-                UrlInputEditText = new EditText(this) { InputType = Android.Text.InputTypes.TextVariationUri, Text = SettingsViewModel.ConnectionUrl };
+                UrlInputEditText = new EditText(this) { InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationUri, Text = SettingsViewModel.ConnectionUrl };
                 ServerAlertDialog = BuildAlertDialog(builder);
 
                 // Show must precede SetAlertButtonClicks. An AlertDialog's buttons exist only once
@@ -178,6 +178,8 @@ namespace FoodSafety.Droid.Views
                     // the server cannot be reached.
                     settings.BaseUri = UrlInputEditText.Text.ToString(CultureInfo.InvariantCulture);
 
+                    // Each test disables Connect until OnServerFound enables it for this address.
+                    ServerAlertDialog.GetButton((int)DialogButtonType.Positive).Enabled = false;
                     await new ServerEntity().TestServerConnection(settings.BaseUri, SettingsViewModel.Messenger);
 
                     InputMethodManager imm = (InputMethodManager)GetSystemService(Context.InputMethodService);

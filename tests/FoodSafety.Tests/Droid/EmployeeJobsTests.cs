@@ -14,6 +14,7 @@ using FoodSafety.Core.Services;
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Droid;
 using FoodSafety.Droid.Views;
+using FoodSafety.Droid.Views.Dialogs;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -337,6 +338,27 @@ namespace FoodSafety.Tests.Droid
                 Assert.Equal("Comments", app.Phone.TopActivity.OptionsMenu.GetItem(0).Title);
                 app.Phone.PickMenuItem(Resource.Id.action_settings_manager);
                 Assert.Equal("Door left ajar", app.Phone.ShowingDialog.ContentView.FindViewById<EditText>(Resource.Id.textView_comment_mainView).Text);
+
+                // Rotated, Android recreates the dialog's fragment through its empty constructor.
+                app.Phone.PressBack();
+                app.Phone.Run(() => new CommentFragment().Show(app.Phone.TopActivity.FragmentManager, CommentFragment.TAG));
+                Assert.Null(app.Phone.ShowingDialog);
+            }
+        }
+
+        [Fact]
+        public void ACheckOpenedAfterItsTaskLeftTheListShowsNoMenu()
+        {
+            using (var app = new DroidApp())
+            {
+                var tab = LogInAsEmma(app).EmployeeTabViewModel;
+                var food = tab.Categories.Single(c => c.HasTask("1001"));
+
+                // A reload drops the task between the tap and the check opening.
+                app.Phone.Run(() => { tab.ShowTaskCommand.Execute(food.Tasks.Single(t => t.TaskNumber == "1001")); food.Tasks.Clear(); });
+
+                Assert.IsType<EmployeeTaskView>(app.Phone.TopActivity);
+                Assert.Equal(0, app.Phone.Run(() => app.Phone.TopActivity.OptionsMenu.Size()));
             }
         }
 

@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
 using Android.App;
+using Cirrious.CrossCore;
+using Cirrious.CrossCore.Converters;
 using FoodSafety.Core.Models;
 using FoodSafety.Core.ViewModels;
 using FoodSafety.Droid;
@@ -24,6 +28,8 @@ namespace FoodSafety.Tests.Droid
             {
                 Assert.IsType<LoginView>(app.Phone.TopActivity);
                 Assert.DoesNotContain(app.Phone.Activities, a => a is SplashScreenView);
+                // The converter the layouts name (InvertedVisibility) is registered.
+                Assert.NotNull(Mvx.Resolve<IMvxValueConverterLookup>().Find("InvertedVisibility"));
                 var dialog = (AlertDialog)app.Phone.ShowingDialog;
                 Assert.Equal("Enter server url", dialog.Title);
                 Assert.Equal(new[] { "Test", "Connect" }, dialog.Buttons.Select(b => b.Text));
@@ -52,6 +58,12 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.PressButton("Test");
                 Assert.Equal("Server found", app.Phone.LastToast);
                 Assert.True(connect.Enabled);
+                // A later test of a url that does not answer disables Connect until one answers.
+                app.Phone.TypeText(dialog.Field, app.ServerUrl + "/nothing-here");
+                app.Phone.PressButton("Test");
+                Assert.False(connect.Enabled);
+                app.Phone.TypeText(dialog.Field, app.ServerUrl);
+                app.Phone.PressButton("Test");
                 app.Phone.PressButton("Connect");
                 Assert.Null(app.Phone.ShowingDialog);
 
@@ -135,6 +147,11 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.TypeText(dialog.Field, newServer);
                 app.Phone.PressButton("Test");
                 Assert.Equal("Server found", app.Phone.LastToast);
+                app.Phone.TypeText(dialog.Field, newServer + "/nothing-here");
+                app.Phone.PressButton("Test");
+                Assert.False(dialog.Buttons.Single(b => b.Text == "Connect").Enabled);
+                app.Phone.TypeText(dialog.Field, newServer);
+                app.Phone.PressButton("Test");
                 app.Phone.PressButton("Connect");
                 Assert.Equal(newServer, settings.ConnectionUrl);
 
@@ -166,6 +183,32 @@ namespace FoodSafety.Tests.Droid
                 app.Phone.PressBack();
                 app.Phone.PressButton("Log out");
                 Assert.Null(app.Phone.TopActivity);
+            }
+        }
+
+        [Fact]
+        public void ACrashIsReportedOnceHoweverManyScreensWereOpened()
+        {
+            using (var app = new DroidApp())
+            {
+                app.ConnectTo(app.ServerUrl);
+                app.LogIn("emma", "emma123");
+                var tab = ((MainViewModel)app.ViewModel).EmployeeTabViewModel;
+                app.Phone.Run(() => tab.ShowTaskCommand.Execute(tab.Categories[0].Tasks[0]));
+                app.Phone.PressBack();
+
+                var console = Console.Out;
+                var printed = new StringWriter();
+                Console.SetOut(printed);
+                try
+                {
+                    Assert.Throws<InvalidOperationException>(() => app.Phone.Run(() => throw new Exception("Boom")));
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Single(printed.ToString().Split('\n'), line => line.Contains("error Exception: Boom"));
             }
         }
 

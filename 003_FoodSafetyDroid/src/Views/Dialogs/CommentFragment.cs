@@ -55,6 +55,13 @@ namespace FoodSafety.Droid.Views.Dialogs
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
+            // Recreated by the system (rotation, a restored process) the fragment has lost its
+            // task and handler, so the dialog closes instead.
+            if (Task == null)
+            {
+                Dismiss();
+                return null;
+            }
             View mainView = inflater.Inflate(Resource.Layout.CommentDialogLayout, container, false);
             EditText managerContainer = mainView.FindViewById<EditText>(Resource.Id.textView_manager_comment_mainView);
             managerContainer.Text = Task.ManagerComment;
@@ -92,11 +99,12 @@ namespace FoodSafety.Droid.Views.Dialogs
             Dialog.SetTitle("Task Comment");
 
             Dialog.Context.SetTheme(Resource.Style.AppTheme_NoTitleBar_Dialog);
-            // The divider is a framework view found by its resource name at runtime.
+            // The divider is a framework view found by its resource name at runtime; a theme
+            // without one leaves nothing to colour.
             int titleDivider = Dialog.Context.Resources.GetIdentifier("android:id/titleDivider", null,
                 null);
             View titleDividerView = Dialog.FindViewById(titleDivider);
-            titleDividerView.SetBackgroundColor(Resources.GetColor(Resource.Color.pelteviadark_orange));
+            titleDividerView?.SetBackgroundColor(Resources.GetColor(Resource.Color.pelteviadark_orange));
 
             return mainView;
         }
