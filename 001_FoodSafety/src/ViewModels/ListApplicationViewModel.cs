@@ -180,10 +180,12 @@ namespace FoodSafety.ViewModels
             if (!string.IsNullOrWhiteSpace(_applicationContextService.Configuration?.BuildNumberOnServer))
             {
                 // Build numbers are compared as versions, part by part, not as strings. For
-                // example, "10" beats "9" and "1.10" beats "1.9". The ".0" added makes a one-part
-                // number a version; the parts are read the same in every device locale.
-                if (Version.Parse(_applicationContextService.Configuration?.BuildNumberOnServer + ".0") >
-                    Version.Parse(_deviceInfoService.BuildNumber() + ".0"))
+                // example, "10" beats "9" and "1.10" beats "1.9". A ".0" added to a one-part
+                // number makes it a version; the parts are read the same in every device locale.
+                var serverBuild = _applicationContextService.Configuration?.BuildNumberOnServer;
+                var deviceBuild = _deviceInfoService.BuildNumber();
+                if (Version.Parse(serverBuild.Contains(".") ? serverBuild : serverBuild + ".0") >
+                    Version.Parse(deviceBuild.Contains(".") ? deviceBuild : deviceBuild + ".0"))
                 {
                     var confirmUpdate = await _dialogService.ConfirmAsync(PageTitle, _displayTextService.UpdateAvailable,
                         _displayTextService.Update, _displayTextService.NextTime);
