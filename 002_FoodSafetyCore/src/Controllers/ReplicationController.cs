@@ -188,7 +188,6 @@ namespace FoodSafety.Core.Controllers
 				try
 				{
 					Indicator.ShowIndicator("Loading", "Retrieving tasks...");
-					isReplicating = true;
 					SessionController.Instance.IsLoading = true;
 
 					// Offline edits are sent before anything is fetched. After sending,
