@@ -20,7 +20,7 @@ namespace FoodSafety.Models
 		public static string CREATION_DATE_PropertyName = "CREATION_DATE";
 		public static string CREATED_BY_PropertyName = "CREATED_BY";
 		public static string LAST_UPDATE_DATE_PropertyName = "LAST_UPDATE_DATE";
-		public static string t0014c0008_PropertyName = "t0014c0008";
+		public static string LAST_UPDATED_BY_PropertyName = "LAST_UPDATED_BY";
 
 		/// <summary>
 		/// ID
@@ -137,22 +137,22 @@ namespace FoodSafety.Models
 			set { var raw = LAST_UPDATE_DATE_raw; SetProperty(ref raw, LAST_UPDATE_DATE_ConvertToString(value), private_val => LAST_UPDATE_DATE_raw = private_val, LAST_UPDATE_DATE_PropertyName); LAST_UPDATE_DATE_raw = raw; }
 		}
 		/// <summary>
-		/// t0014c0008
+		/// LAST_UPDATED_BY
 		/// <para>
 		/// Required
 		/// </para>
 		/// </summary>
-		private string t0014c0008_private;
+		private string LAST_UPDATED_BY_private;
 		/// <summary>
-		/// The column name differs from the property name; both t0014c0008_PropertyName and change
+		/// The column name differs from the property name; both LAST_UPDATED_BY_PropertyName and change
 		/// notifications use the property name, not "LAST_UPDATED-BY".
 		/// </summary>
 		[Column("LAST_UPDATED-BY"),
 		NotNull]
-		public string t0014c0008
+		public string LAST_UPDATED_BY
 		{
-			get { return t0014c0008_private; }
-			set { SetProperty(ref t0014c0008_private, value, private_val => t0014c0008_private = private_val, t0014c0008_PropertyName); }
+			get { return LAST_UPDATED_BY_private; }
+			set { SetProperty(ref LAST_UPDATED_BY_private, value, private_val => LAST_UPDATED_BY_private = private_val, LAST_UPDATED_BY_PropertyName); }
 		}
 	#endregion
 		public FSA_LANGUAGE_TRANSLATOR()
@@ -209,7 +209,7 @@ namespace FoodSafety.Models
             s_.Append("|");
             s_.Append(LAST_UPDATE_DATE_ConvertToString(LAST_UPDATE_DATE));
             s_.Append("|");
-            s_.Append(t0014c0008);
+            s_.Append(LAST_UPDATED_BY);
             s_.Append("|");
 
             return s_.ToString();

@@ -190,7 +190,7 @@ namespace FoodSafety.Tests.Forms
                 CREATION_DATE_raw = "2024-01-15 08:00:00.000",
                 CREATED_BY = "admin",
                 LAST_UPDATE_DATE_raw = "2024-01-15 08:00:00.000",
-                t0014c0008 = "admin"
+                LAST_UPDATED_BY = "admin"
             };
 
         private static void AddSampledLeaf(string database, string english, string spanish)
