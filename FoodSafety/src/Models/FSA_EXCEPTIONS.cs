@@ -76,7 +76,7 @@ namespace FoodSafety.Models
     			// A fixed-width, year-first layout makes text order match time order, so comparing
     			// these columns as strings sorts them correctly. The DateTimeKind and any offset
     			// are not kept.
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		
@@ -127,7 +127,7 @@ namespace FoodSafety.Models
 		}
 		public static string CREATION_DATE_ConvertToString( DateTime? date )
 		{
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		
@@ -158,7 +158,7 @@ namespace FoodSafety.Models
 		}
 		public static string LAST_UPDATE_DATE_ConvertToString( DateTime? date )
 		{
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		

@@ -73,7 +73,7 @@ namespace FoodSafety.Models
 		{
     			// The layout is year-first and fixed-width, so ordering the text column also
     			// orders inspections by time.
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		
@@ -181,7 +181,7 @@ namespace FoodSafety.Models
 		}
 		public static string CREATION_DATE_ConvertToString( DateTime? date )
 		{
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		
@@ -214,7 +214,7 @@ namespace FoodSafety.Models
 		}
 		public static string LAST_UPDATED_DATE_ConvertToString( DateTime? date )
 		{
-    			return date == null ? (string)null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
+    			return date == null ? null : date.Value.ToString( "yyyy-MM-dd HH:mm:ss.fff" );
 		}
 
 		
@@ -266,9 +266,9 @@ namespace FoodSafety.Models
 			if(PLAGUE_DISEASE_OR_CONDITION != null) b.Append(PLAGUE_DISEASE_OR_CONDITION);  b.Append("|");
 			if(QUANTITY_OR_VALUE != null) b.Append(QUANTITY_OR_VALUE);  b.Append("|");
 			if(TOTAL_SAMPLE_COUNT != null) b.Append(TOTAL_SAMPLE_COUNT);  b.Append("|");
-			// Casting to object calls Append(object), which writes the array's type name. No photo
+			// The array goes to Append(object), which writes the array's type name. No photo
 			// bytes appear in this text.
-			if(PHOTO != null) b.Append((object)PHOTO);  b.Append("|");
+			if(PHOTO != null) b.Append(PHOTO);  b.Append("|");
 			if(CREATED_BY != null) b.Append(CREATED_BY);  b.Append("|");
 			if(CREATION_DATE != null) b.Append(CREATION_DATE_ConvertToString(CREATION_DATE));  b.Append("|");
 			if(LAST_UPDATED_BY != null) b.Append(LAST_UPDATED_BY);  b.Append("|");
