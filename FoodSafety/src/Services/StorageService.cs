@@ -50,9 +50,9 @@ namespace FoodSafety.Services
         {
             get
             {
-                string appSettingsUserDetail = AppSettings?.GetValueOrDefault("settings_SelectedLanguageKey", string.Empty);
+                string appSettingsSelectedLanguage = AppSettings?.GetValueOrDefault("settings_SelectedLanguageKey", string.Empty);
                 // Stored as JSON; English is the default when nothing is stored.
-                return string.IsNullOrWhiteSpace(appSettingsUserDetail) ? SelectedLanguage.English : JsonConvert.DeserializeObject<SelectedLanguage>(appSettingsUserDetail);
+                return string.IsNullOrWhiteSpace(appSettingsSelectedLanguage) ? SelectedLanguage.English : JsonConvert.DeserializeObject<SelectedLanguage>(appSettingsSelectedLanguage);
             }
             set
             {
