@@ -182,7 +182,7 @@ namespace FoodSafety.ViewModels
         /// Returns true and shows a message for the first missing field only. The checks run in
         /// form order, so the user fixes one field at a time. MeasureUnit1 is not checked here.
         /// </summary>
-        private bool IsApplicationDetailInvalid()
+        private bool IsProductDetailInvalid()
         {
             if (string.IsNullOrWhiteSpace(ProductDetail.TradeName))
             {
@@ -251,7 +251,7 @@ namespace FoodSafety.ViewModels
                     return;
                 }
 
-                if (IsApplicationDetailInvalid())
+                if (IsProductDetailInvalid())
                 {
                     return;
                 }
