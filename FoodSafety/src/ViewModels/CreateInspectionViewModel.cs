@@ -867,9 +867,9 @@ namespace FoodSafety.ViewModels
                 BeginBusy();
                 // Only a non-blank string replaces the ranch, so a null or empty pick leaves the
                 // current value unchanged.
-                if (arg is string crop && !string.IsNullOrWhiteSpace(crop))
+                if (arg is string ranch && !string.IsNullOrWhiteSpace(ranch))
                 {
-                    SelectedRanch = crop;
+                    SelectedRanch = ranch;
                 }
             }
             catch (Exception exception)
@@ -890,9 +890,9 @@ namespace FoodSafety.ViewModels
             {
                 BeginBusy();
                 // Same rule as the ranch pick: blank or non-string values are ignored.
-                if (arg is string crop && !string.IsNullOrWhiteSpace(crop))
+                if (arg is string plagueOrDisease && !string.IsNullOrWhiteSpace(plagueOrDisease))
                 {
-                    SelectedPlagueOrDisease = crop;
+                    SelectedPlagueOrDisease = plagueOrDisease;
                 }
             }
             catch (Exception exception)
@@ -913,9 +913,9 @@ namespace FoodSafety.ViewModels
             {
                 BeginBusy();
                 // Same rule as the ranch pick: blank or non-string values are ignored.
-                if (arg is string crop && !string.IsNullOrWhiteSpace(crop))
+                if (arg is string sampleLeaf && !string.IsNullOrWhiteSpace(sampleLeaf))
                 {
-                    SelectedSampleLeaf = crop;
+                    SelectedSampleLeaf = sampleLeaf;
                 }
             }
             catch (Exception exception)
