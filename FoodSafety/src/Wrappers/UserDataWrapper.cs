@@ -269,14 +269,14 @@ namespace FoodSafety.Wrappers
 		/// </summary>
 		private void StartWriteTransaction()
 		{
-			var committed = false;
-			while (!committed)
+			var transactionStarted = false;
+			while (!transactionStarted)
 				try
 				{
 					if (_connection.IsInTransaction) continue;
 
 					_connection?.Execute(@"BEGIN IMMEDIATE TRANSACTION");
-					committed = true;
+					transactionStarted = true;
 				}
 				catch (SQLiteException sqliteException)
 				{
