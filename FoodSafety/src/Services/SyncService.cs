@@ -49,7 +49,7 @@ namespace FoodSafety.Services
         }
 
         /// <inheritdoc />
-        public async Task<bool> IsThereAnyRecordsOutOfPoolWeek(string userDatabasePath)
+        public async Task<bool> DeleteRecordsOutOfPoolWeek(string userDatabasePath)
         {
             // Archiving runs only when a configuration exists and the delete option is enabled.
             if (_applicationContextService.Configuration == null || _applicationContextService.Configuration?.IsPoolWeekDeleteEnabled == false)

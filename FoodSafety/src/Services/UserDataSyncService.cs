@@ -101,7 +101,7 @@ namespace FoodSafety.Services
 
             // Out-of-week records are archived before sync; a failure here throws and stops the
             // remaining users.
-            await _syncService.IsThereAnyRecordsOutOfPoolWeek(userDatabasePath);
+            await _syncService.DeleteRecordsOutOfPoolWeek(userDatabasePath);
             var startTime = _applicationContextService.CurrentDateTime;
             // The blocking Zumero sync runs on a worker thread.
             await Task.Run(() => { ZumeroClient.Sync(userDatabasePath, string.Empty, SyncParams.URL, SyncParams.DBFile, SyncParams.Scheme, syncParams.User, syncParams.Password); });

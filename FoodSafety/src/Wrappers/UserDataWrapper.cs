@@ -154,7 +154,7 @@ namespace FoodSafety.Wrappers
 				// This check runs before the sync and its result is returned, so the caller learns
 				// whether old records were removed even though the warning is already shown.
 				var isThereAnyRecordsOutOfPoolWeek =
-					await _syncService.IsThereAnyRecordsOutOfPoolWeek(_applicationContextService.UserDatabasePath);
+					await _syncService.DeleteRecordsOutOfPoolWeek(_applicationContextService.UserDatabasePath);
 
 				if (isThereAnyRecordsOutOfPoolWeek)
 				{

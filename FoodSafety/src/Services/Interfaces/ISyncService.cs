@@ -16,6 +16,6 @@ namespace FoodSafety.Services.Interfaces
         /// Moves unsynced application rows outside the current pool week to FSA_EXCEPTIONS when the
         /// configuration asks for it; true when any row was moved.
         /// </summary>
-        Task<bool> IsThereAnyRecordsOutOfPoolWeek(string userDatabasePath);
+        Task<bool> DeleteRecordsOutOfPoolWeek(string userDatabasePath);
     }
 }
