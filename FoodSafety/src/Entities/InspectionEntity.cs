@@ -330,7 +330,7 @@ namespace FoodSafety.Entities
             // Initializer assignments run in the order written. IsDSARanch comes after Ranch and
             // AltRanch, so its setter clears whichever ranch field does not match the type in the
             // copy. Photo is an array, so the copy refers to the same bytes as the source.
-            var inspection = new InspectionEntity(_displayTextService)
+            return new InspectionEntity(_displayTextService)
             {
                 Hoop = Hoop,
                 Valve = Valve,
@@ -349,8 +349,6 @@ namespace FoodSafety.Entities
                 PlagaOrDisease = PlagaOrDisease,
                 TotalSampleCount = TotalSampleCount
             };
-
-            return inspection;
         }
 
         private int _inspectionId;

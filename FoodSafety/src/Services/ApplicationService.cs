@@ -31,9 +31,7 @@ namespace FoodSafety.Services
         /// </summary>
         public async Task<IEnumerable<ApplicationDetailEntity>> GetAllApplicationDetail()
         {
-            var fsaPartnerDetails = _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>();
-
-            return fsaPartnerDetails
+            return _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>()
                 ?.OrderByDescending(i => i.CREATION_DATE)
                 .Select(x => new ApplicationDetailEntity(_displayTextService)
                 {
@@ -77,8 +75,7 @@ namespace FoodSafety.Services
 
             if (!applicationDetailId.HasValue)
             {
-                var fsaPartnerDetails = _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>();
-                fsaPartnerDetail = fsaPartnerDetails?
+                fsaPartnerDetail = _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>()?
                     .OrderByDescending(pd => pd.LAST_UPDATE_DATE)
                     .FirstOrDefault(pd => pd.PARTNER_ID == _applicationContextService.LoggedInUser?.PartnerId &&
                                           pd.NOAPLICACION == false);
@@ -104,9 +101,7 @@ namespace FoodSafety.Services
                     };
             }
 
-            var partnerDetails = _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>();
-
-            fsaPartnerDetail = partnerDetails?.FirstOrDefault(x => x.PARTNER_DETAILID == applicationDetailId);
+            fsaPartnerDetail = _userDataWrapper.LoadAll<FSA_PARTNER_DETAIL>()?.FirstOrDefault(x => x.PARTNER_DETAILID == applicationDetailId);
 
             if (fsaPartnerDetail != null)
             {

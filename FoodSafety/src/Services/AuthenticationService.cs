@@ -50,9 +50,7 @@ namespace FoodSafety.Services
             }
             else
             {
-                var userResult = AuthenticateOffline(userName, encodedPassword);
-
-                if (!userResult)
+                if (!AuthenticateOffline(userName, encodedPassword))
                 {
                     // A user with no matching stored record must first sign in while connected.
                     throw new CustomException(_displayTextService.FirstTimeUserConnectToInternet);
@@ -112,8 +110,7 @@ namespace FoodSafety.Services
 
         private bool AuthenticateOffline(string userName, string encodedPassword)
         {
-            var sharedData = _sharedDataWrapper.LoadAll<FSA_SHAREDDATA>()?.FirstOrDefault(x => x.USERNAME == userName && x.PASSWORD == encodedPassword);
-            return sharedData != null;
+            return _sharedDataWrapper.LoadAll<FSA_SHAREDDATA>()?.FirstOrDefault(x => x.USERNAME == userName && x.PASSWORD == encodedPassword) != null;
         }
 
         private void InsertOrUpdateUserInSharedDb(string userName, string encodedPassword, bool isSynced)

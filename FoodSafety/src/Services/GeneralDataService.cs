@@ -59,15 +59,14 @@ namespace FoodSafety.Services
         /// </summary>
         public ConfigurationEntity GetConfiguration()
         {
-            var configurations = _userDataWrapper.LoadAll<FSA_CONFIGURATION>();
-            var config = configurations?.FirstOrDefault();
+            var config = _userDataWrapper.LoadAll<FSA_CONFIGURATION>()?.FirstOrDefault();
 
             if (config != null)
             {
                 // SyncInterval is always 15 whatever the table holds. Any scanner value other than
                 // "ZXING" (case-insensitive) selects ZXingNet, and platforms other than Android
                 // and iOS get an empty build number.
-                var entity = new ConfigurationEntity
+                return new ConfigurationEntity
                 {
                      SyncInterval = 15,
                      DefaultBarcodeScanner = string.Equals(config.DEFAULTBARCODESCANNER, "ZXING", System.StringComparison.CurrentCultureIgnoreCase) ? Common.Enums.DefaultBarcodeScanner.ZXing : Common.Enums.DefaultBarcodeScanner.ZXingNet,
@@ -75,13 +74,9 @@ namespace FoodSafety.Services
                      IsPoolWeekDeleteEnabled = config.ISOUTOFPOOLWEEKDELETEENABLED ?? false,
                      UTCAPIURL = config.UTCTIMEURL
                 };
-
-                return entity;
             }
 
-            var configEntity = Helpers.GetDefaultConfiguration();
-
-            return configEntity;
+            return Helpers.GetDefaultConfiguration();
         }
 
         /// <summary>

@@ -77,12 +77,11 @@ namespace FoodSafety.Services
         {
             IEnumerable<string> ranches = GetAllRanches();
             // Every ranch starts unselected; the result is null when no partner row exists.
-            IEnumerable<PDFRanchEntity> pdfRanchEntities = ranches?.Select(x => new PDFRanchEntity
+            return ranches?.Select(x => new PDFRanchEntity
             {
                 Name = x,
                 IsSelected = false
             });
-            return pdfRanchEntities;
         }
 
         /// <inheritdoc />

@@ -72,8 +72,7 @@ namespace FoodSafety.Services
 
                 // Uses server time so a wrong device clock does not shift the week; throws when
                 // the time cannot be fetched.
-                DateTime? serverDateTime = await GetServerDateTime();
-                var poolWeekStartDateTime = serverDateTime.Value.ToLocalTime();
+                var poolWeekStartDateTime = (await GetServerDateTime()).Value.ToLocalTime();
                 // Moves back to Sunday midnight, e.g. Wednesday 10:30 becomes the Sunday three
                 // days earlier at 00:00.
                 poolWeekStartDateTime = poolWeekStartDateTime.AddDays(-(int)poolWeekStartDateTime.DayOfWeek).Date;
@@ -132,7 +131,7 @@ namespace FoodSafety.Services
         private FSA_EXCEPTIONS RecordsExceptions(FSA_PARTNER_DETAIL record)
         {
             IDisplayTextService displayTextService = CommonServiceLocator.ServiceLocator.Current.GetInstance<IDisplayTextService>();
-            FSA_EXCEPTIONS exceptions = new FSA_EXCEPTIONS
+            return new FSA_EXCEPTIONS
             {
                 NOAPPLICACION = record.NOAPLICACION,
                 TIMEZONEOFFSET = record.TIMEZONE,
@@ -146,15 +145,13 @@ namespace FoodSafety.Services
                 MESSAGE = displayTextService?.RecordsDeleted,
                 TIMEZONE = _deviceInfoService.GetTimeZone()
             };
-            return exceptions;
         }
 
         private static bool TableExists(string tableName, SQLiteConnection connection)
         {
             string strQry = "SELECT * FROM sqlite_master WHERE type = 'table' AND name = ?";
             // ExecuteScalar returns the first column, the type, or null when no row matches.
-            var result = connection.CreateCommand(strQry, tableName).ExecuteScalar<string>();
-            return result != null;
+            return connection.CreateCommand(strQry, tableName).ExecuteScalar<string>() != null;
         }
     }
 }
