@@ -474,8 +474,7 @@ namespace FoodSafety.ViewModels
 
             // Letters, digits and spaces only; with the length check above this allows values such
             // as "A1" or "3 ".
-            var regex = new Regex("^[a-zA-Z0-9 ]*$");
-            if (!regex.IsMatch(InspectionDetail.Valve))
+            if (!new Regex("^[a-zA-Z0-9 ]*$").IsMatch(InspectionDetail.Valve))
             {
                 _dialogService.ShowMessage(PageTitle, _displayTextService.InvalidCharacterValve,
                     ToastNotificationType.Error);

@@ -129,8 +129,7 @@ namespace FoodSafety.ViewModels
                 // going back, so the page returned to shows fresh data.
                 await PopupNavigation.PopAsync();
 
-                var listInspectionView = _unityContainer.Resolve<IListInspectionView>();
-                await listInspectionView.Initialize();
+                await _unityContainer.Resolve<IListInspectionView>().Initialize();
                 await _navigationService.GoBack(false);
             }
             catch (Exception exception)

@@ -156,8 +156,7 @@ namespace FoodSafety.ViewModels
                                                      ?.Contains("Food Safety Inspection") == true;
 
 
-                var applicationDetailList = await _applicationService.GetAllApplicationDetail();
-                ApplicationDetailList = new ObservableCollection<ApplicationDetailEntity>(applicationDetailList);
+                ApplicationDetailList = new ObservableCollection<ApplicationDetailEntity>(await _applicationService.GetAllApplicationDetail());
 
                 // The sync time is read after the list loads, so both reflect the same refresh.
                 LastSyncTime = Helpers.GetFormattedSyncTime(_applicationContextService);
@@ -187,9 +186,8 @@ namespace FoodSafety.ViewModels
                 if (Version.Parse(serverBuild.Contains(".") ? serverBuild : serverBuild + ".0") >
                     Version.Parse(deviceBuild.Contains(".") ? deviceBuild : deviceBuild + ".0"))
                 {
-                    var confirmUpdate = await _dialogService.ConfirmAsync(PageTitle, _displayTextService.UpdateAvailable,
-                        _displayTextService.Update, _displayTextService.NextTime);
-                    if (confirmUpdate)
+                    if (await _dialogService.ConfirmAsync(PageTitle, _displayTextService.UpdateAvailable,
+                        _displayTextService.Update, _displayTextService.NextTime))
                     {
                         // Only iOS and Android open a store page; any other platform does nothing
                         // even after the user confirms.

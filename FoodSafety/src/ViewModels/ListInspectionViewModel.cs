@@ -113,8 +113,7 @@ namespace FoodSafety.ViewModels
             {
                 BeginBusy();
 
-                var inspectionList = await _inspectionService.GetInspectionDetails();
-                InspectionList = new ObservableCollection<InspectionEntity>(inspectionList);
+                InspectionList = new ObservableCollection<InspectionEntity>(await _inspectionService.GetInspectionDetails());
 
                 // The sync time is read after the list loads, so both reflect the same refresh.
                 LastSyncTime = Helpers.GetFormattedSyncTime(_applicationContextService);
