@@ -317,7 +317,7 @@ namespace FoodSafety.Core.Models
 
 		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
-			var name = ((object)this).GetPropertyNameFromExpression(property);
+			var name = this.GetPropertyNameFromExpression(property);
 			RaisePropertyChanged(name);
 		}
 

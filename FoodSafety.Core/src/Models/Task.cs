@@ -602,7 +602,7 @@ namespace FoodSafety.Core.Models
 
 		public void RaisePropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
 		{
-		    var name = ((object)this).GetPropertyNameFromExpression(property);
+		    var name = this.GetPropertyNameFromExpression(property);
 		    RaisePropertyChanged(name);
 		}
 
