@@ -102,8 +102,8 @@ namespace FoodSafety.Core.Models
                 managerSignedWhenStamp = value;
                 if(value != null && value.Length == 14) {
                     //20140218114445
-					var minute = Int32.Parse(value.Substring (4, 2));
-					var hour = Int32.Parse(value.Substring (6, 2));
+					var month = Int32.Parse(value.Substring (4, 2));
+					var day = Int32.Parse(value.Substring (6, 2));
 					var year = Int32.Parse(value.Substring (0, 4));
 					var hours = Int32.Parse(value.Substring (8, 2));
 					var minutes = Int32.Parse(value.Substring (10, 2));
@@ -121,8 +121,8 @@ namespace FoodSafety.Core.Models
 					}
 
 					managerSignedWhen = string.Format ("{0}/{1}/{2} {3}:{4} {5}", 
-                        minute.ToString(),
-                        hour.ToString(),
+                        month.ToString(),
+                        day.ToString(),
                         year.ToString(),
                         hours.ToString(),
 						minutes.ToString("00"),
@@ -213,10 +213,10 @@ namespace FoodSafety.Core.Models
 
                 // Dates are read as yyyyMMdd and times as HHmm, so shorter strings throw.
                 if(!string.IsNullOrEmpty(CreatedDate)) {
-					var minute = Int32.Parse(CreatedDate.Substring (4, 2));
-					var hour = Int32.Parse(CreatedDate.Substring (6, 2));
+					var month = Int32.Parse(CreatedDate.Substring (4, 2));
+					var day = Int32.Parse(CreatedDate.Substring (6, 2));
 					var year = Int32.Parse(CreatedDate.Substring (0, 4));
-					createDate = string.Format ("{0}/{1}/{2}",minute.ToString(),hour.ToString(),year.ToString());
+					createDate = string.Format ("{0}/{1}/{2}",month.ToString(),day.ToString(),year.ToString());
                 }
                 if(!string.IsNullOrEmpty(CreatedTime)) {
 					var hours = Int32.Parse(CreatedTime.Substring (0, 2));
@@ -237,15 +237,15 @@ namespace FoodSafety.Core.Models
                 // A completed value wins over its complete-by value. The date and time fall back
                 // separately, so a completed date with only a complete-by time shows neither part.
                 if(!string.IsNullOrEmpty(CompletedDate)) {
-					var minute = Int32.Parse(CompletedDate.Substring (4, 2));
-					var hour = Int32.Parse(CompletedDate.Substring (6, 2));
+					var month = Int32.Parse(CompletedDate.Substring (4, 2));
+					var day = Int32.Parse(CompletedDate.Substring (6, 2));
 					var year = Int32.Parse(CompletedDate.Substring (0, 4));
-					completedDate = string.Format ("{0}/{1}/{2}", minute.ToString(), hour.ToString(), year.ToString());
+					completedDate = string.Format ("{0}/{1}/{2}", month.ToString(), day.ToString(), year.ToString());
 				} else if(!string.IsNullOrEmpty(CompleteByDate)) {
-					var minute = Int32.Parse(CompleteByDate.Substring (4, 2));
-					var hour = Int32.Parse(CompleteByDate.Substring (6, 2));
+					var month = Int32.Parse(CompleteByDate.Substring (4, 2));
+					var day = Int32.Parse(CompleteByDate.Substring (6, 2));
 					var year = Int32.Parse(CompleteByDate.Substring (0, 4));
-					completeByDate = string.Format ("{0}/{1}/{2}", minute.ToString(), hour.ToString(), year.ToString());
+					completeByDate = string.Format ("{0}/{1}/{2}", month.ToString(), day.ToString(), year.ToString());
                 }
                 if(!string.IsNullOrEmpty(CompletedTime)) {
 					var hours = Int32.Parse(CompletedTime.Substring (0, 2));
