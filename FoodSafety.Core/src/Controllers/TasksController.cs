@@ -106,7 +106,7 @@ namespace FoodSafety.Core.Controllers
             foreach (var categoryJson in categories)
             {
                 // A new list per category keeps each category's tasks apart.
-                List<Task> modifiedTasks = new List<Task>();
+                List<Task> unmodifiedTasks = new List<Task>();
 
                 // This looks in UserCategories, so PopulateUserTasks must run first. The result is
                 // null if no code matches.
@@ -124,7 +124,7 @@ namespace FoodSafety.Core.Controllers
                         {
                             // Tasks with local edits are left out, so server data never overwrites
                             // them.
-                            modifiedTasks.Add(task);
+                            unmodifiedTasks.Add(task);
                         }
 
                     }
@@ -137,9 +137,9 @@ namespace FoodSafety.Core.Controllers
                 }
 
                 // Categories with nothing new or unchanged make no data-service call.
-                if (modifiedTasks.Count > 0)
+                if (unmodifiedTasks.Count > 0)
                 {
-                    DataService.AddAllTasksToCategory(modifiedTasks, category);
+                    DataService.AddAllTasksToCategory(unmodifiedTasks, category);
                 }
             }
         }
