@@ -109,7 +109,7 @@ namespace FoodSafety.Core.ViewModels.Tab
 
         public async void TargetInvertActivity(Target target)
         {
-            var updateCompletion = new Action(() =>
+            var failure = new Action(() =>
             {
                 InvokeOnMainThread(() =>
                 {
@@ -123,7 +123,7 @@ namespace FoodSafety.Core.ViewModels.Tab
 
             // No completion action is passed. The action goes in the second slot, which gets the
             // failure action above, so Inactive is flipped back only on that path.
-            await new TargetActiveEntity().SetTarget(null, updateCompletion, target.Name, target.Inactive, false);
+            await new TargetActiveEntity().SetTarget(null, failure, target.Name, target.Inactive, false);
 
             await System.Threading.Tasks.Task.Delay(500);
             SessionController.Instance.IsLoading = false;
