@@ -202,7 +202,7 @@ namespace FoodSafety.Core.Services.DataConnection
 			// The ping uses a fixed appId and skips PostAsync, so no version or device details are
 			// added.
 			request.Add("appId", "TESTAPP");
-			string requestString;
+			string responseString;
 
 			try
 			{
@@ -221,8 +221,8 @@ namespace FoodSafety.Core.Services.DataConnection
 				return FailedUrlResponse().ToString();
 			}
 
-			requestString = await PostStringAsync(request.ToString());
-			return requestString;
+			responseString = await PostStringAsync(request.ToString());
+			return responseString;
 		}
 
 
