@@ -148,31 +148,23 @@ namespace FoodSafety.Core.Controllers
         {
             // The match is ordinal and case-insensitive. SingleOrDefault returns null when nothing
             // matches and throws if two codes differ only by case.
-            var foundCategory = UserCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return UserCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public Category FindUnassignedCategory(string code)
         {
-            var foundCategory = UnassignedCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return UnassignedCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public Category FindAllCategory(string code)
         {
-            var foundCategory = AllCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return AllCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public bool HasUserCategory(string code)
         {
             // Unlike the Find methods, Any does not throw when codes are duplicated.
-            var containsCategory = UserCategories.Any(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return containsCategory;
+            return UserCategories.Any(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
     }
 }

@@ -59,13 +59,11 @@ namespace FoodSafety.Core.Entities
                 chanegeRequests.Add(JObject.FromObject(item));
             }
 
-            var request = new JObject(
+            return new JObject(
                 new JProperty("command", "submitOfflineChanges"),
                 new JProperty("employee", sessionData.Employee),
                 new JProperty("changes", chanegeRequests)
             );
-
-            return request;
         }
 
 

@@ -108,8 +108,7 @@ namespace FoodSafety.Core.Models
 
 		public bool RemoveTask(Task task)
 		{
-			var pass = Tasks.Remove(task);
-			return pass;
+			return Tasks.Remove(task);
 		}
 
 		public void ReplaceTask(Task task)

@@ -109,9 +109,7 @@ namespace FoodSafety.Core.Services.DataConnection
 			request.Add("version", CrossDeviceInfo.Current.AppVersion);
 			request.Add("deviceId", CrossDeviceInfo.Current.Id);
 
-			var resultString = await PostStringAsync(request.ToString());
-
-			return resultString;
+			return await PostStringAsync(request.ToString());
 		}
 
 
@@ -163,8 +161,7 @@ namespace FoodSafety.Core.Services.DataConnection
 		{
 			try
 			{
-				var result = await TryHostAsync();
-				return result;
+				return await TryHostAsync();
 			}
 			catch (Exception ex)
 			{
