@@ -106,7 +106,7 @@ namespace FoodSafety.Core.Controllers
             foreach (var categoryJson in categories)
             {
                 // A new list per category keeps each category's tasks apart.
-                List<Task> modifiedTasks = new List<Task>();
+                List<Task> unmodifiedTasks = new List<Task>();
 
                 // This looks in UserCategories, so PopulateUserTasks must run first. The result is
                 // null if no code matches.
@@ -124,7 +124,7 @@ namespace FoodSafety.Core.Controllers
                         {
                             // Tasks with local edits are left out, so server data never overwrites
                             // them.
-                            modifiedTasks.Add(task);
+                            unmodifiedTasks.Add(task);
                         }
 
                     }
@@ -137,9 +137,9 @@ namespace FoodSafety.Core.Controllers
                 }
 
                 // Categories with nothing new or unchanged make no data-service call.
-                if (modifiedTasks.Count > 0)
+                if (unmodifiedTasks.Count > 0)
                 {
-                    DataService.AddAllTasksToCategory(modifiedTasks, category);
+                    DataService.AddAllTasksToCategory(unmodifiedTasks, category);
                 }
             }
         }
@@ -148,31 +148,23 @@ namespace FoodSafety.Core.Controllers
         {
             // The match is ordinal and case-insensitive. SingleOrDefault returns null when nothing
             // matches and throws if two codes differ only by case.
-            var foundCategory = UserCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return UserCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public Category FindUnassignedCategory(string code)
         {
-            var foundCategory = UnassignedCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return UnassignedCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public Category FindAllCategory(string code)
         {
-            var foundCategory = AllCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return foundCategory;
+            return AllCategories.SingleOrDefault(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
 
         public bool HasUserCategory(string code)
         {
             // Unlike the Find methods, Any does not throw when codes are duplicated.
-            var containsCategory = UserCategories.Any(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
-
-            return containsCategory;
+            return UserCategories.Any(c => string.Compare(c.Code, code, StringComparison.OrdinalIgnoreCase) == 0);
         }
     }
 }

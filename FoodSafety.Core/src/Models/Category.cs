@@ -108,8 +108,7 @@ namespace FoodSafety.Core.Models
 
 		public bool RemoveTask(Task task)
 		{
-			var pass = Tasks.Remove(task);
-			return pass;
+			return Tasks.Remove(task);
 		}
 
 		public void ReplaceTask(Task task)
@@ -317,7 +316,7 @@ namespace FoodSafety.Core.Models
 
 		public void RaisePropertyChanged<T>(Expression<Func<T>> property)
 		{
-			var name = ((object)this).GetPropertyNameFromExpression(property);
+			var name = this.GetPropertyNameFromExpression(property);
 			RaisePropertyChanged(name);
 		}
 

@@ -109,9 +109,7 @@ namespace FoodSafety.Core.Services.DataConnection
 			request.Add("version", CrossDeviceInfo.Current.AppVersion);
 			request.Add("deviceId", CrossDeviceInfo.Current.Id);
 
-			var resultString = await PostStringAsync(request.ToString());
-
-			return resultString;
+			return await PostStringAsync(request.ToString());
 		}
 
 
@@ -163,8 +161,7 @@ namespace FoodSafety.Core.Services.DataConnection
 		{
 			try
 			{
-				var result = await TryHostAsync();
-				return result;
+				return await TryHostAsync();
 			}
 			catch (Exception ex)
 			{
@@ -202,7 +199,7 @@ namespace FoodSafety.Core.Services.DataConnection
 			// The ping uses a fixed appId and skips PostAsync, so no version or device details are
 			// added.
 			request.Add("appId", "TESTAPP");
-			string requestString;
+			string responseString;
 
 			try
 			{
@@ -221,8 +218,8 @@ namespace FoodSafety.Core.Services.DataConnection
 				return FailedUrlResponse().ToString();
 			}
 
-			requestString = await PostStringAsync(request.ToString());
-			return requestString;
+			responseString = await PostStringAsync(request.ToString());
+			return responseString;
 		}
 
 
