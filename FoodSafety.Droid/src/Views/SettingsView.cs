@@ -135,7 +135,7 @@ namespace FoodSafety.Droid.Views
         {
             this.RunOnUiThread(() =>
             {
-                AlertDialog.Builder builder = new AlertDialog.Builder(new ContextThemeWrapper(this, 2131755015));
+                AlertDialog.Builder builder = new AlertDialog.Builder(new ContextThemeWrapper(this, Resource.Style.OrangeAlertDialogBox));
 
                 // Prefilled with the current ConnectionUrl so the user edits it rather than
                 // retyping it.
