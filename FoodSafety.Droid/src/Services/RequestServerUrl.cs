@@ -87,7 +87,7 @@ namespace FoodSafety.Droid.Services
                     await new ServerEntity().TestServerConnection(UrlInputEditText.Text, LoginViewModel.Messenger);
 
                     var imm = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);
-                    imm.HideSoftInputFromWindow(((View)sender).WindowToken, 0);
+                    imm.HideSoftInputFromWindow(((View)sender).WindowToken, HideSoftInputFlags.None);
                 }
                 catch (Java.Net.URISyntaxException)
                 {

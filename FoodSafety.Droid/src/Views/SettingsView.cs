@@ -185,7 +185,7 @@ namespace FoodSafety.Droid.Views
                     InputMethodManager imm = (InputMethodManager)GetSystemService(Context.InputMethodService);
                     // The sender is the Test button, and its window token is used to close the
                     // keyboard.
-                    imm.HideSoftInputFromWindow(((View)sender).WindowToken, 0);
+                    imm.HideSoftInputFromWindow(((View)sender).WindowToken, HideSoftInputFlags.None);
                 }
                 catch (Java.Net.URISyntaxException)
                 {
