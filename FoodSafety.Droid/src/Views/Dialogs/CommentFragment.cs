@@ -40,15 +40,13 @@ namespace FoodSafety.Droid.Views.Dialogs
         public static CommentFragment NewInstance(Task theTask, bool managerTab,
             bool supportsManagerComments, Action<string, string> onCommentsChanged)
         {
-            var frag = new CommentFragment
+            return new CommentFragment
             {
                 Task = theTask,
                 ManagerTab = managerTab,
                 SupportsManagerComments = supportsManagerComments,
                 _commentHandler = onCommentsChanged
             };
-
-            return frag;
         }
 
         [Obsolete]

@@ -21,8 +21,7 @@ namespace FoodSafety.Droid.Views.Dialogs
 
         public static DatePickerFragment NewInstance(Action<DateTime> onDateSelected)
         {
-            var frag = new DatePickerFragment {_dateSelectedHandler = onDateSelected};
-            return frag;
+            return new DatePickerFragment {_dateSelectedHandler = onDateSelected};
         }
 
         [Obsolete]

@@ -31,9 +31,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
 			var ignore = base.OnCreateView(inflater, container, savedInstanceState);
 			// Inflated with no parent, so the container's layout params are not applied to the
 			// root.
-			var view = this.BindingInflate(Resource.Layout.employee_tab_view, null);
-
-			return view;
+			return this.BindingInflate(Resource.Layout.employee_tab_view, null);
 		}
 
         public override void OnCreate(Bundle savedInstanceState)

@@ -41,8 +41,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
 
 
             //this.BindingInflate() is part of the binding extension.
-            var view = this.BindingInflate(Resource.Layout.OpenTab, null);
-            return view;
+            return this.BindingInflate(Resource.Layout.OpenTab, null);
         }
 
         public override void OnCreate(Bundle savedInstanceState)

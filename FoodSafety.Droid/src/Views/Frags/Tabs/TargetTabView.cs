@@ -39,9 +39,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             var ignored = base.OnCreateView(inflater, container, savedInstanceState);
 
             //this.BindingInflate() is part of the binding extension.
-            var view = this.BindingInflate(Resource.Layout.TargetTab, null);
-
-            return view;
+            return this.BindingInflate(Resource.Layout.TargetTab, null);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
