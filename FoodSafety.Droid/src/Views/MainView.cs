@@ -130,8 +130,7 @@ namespace FoodSafety.Droid.Views
         /// <returns>True if menu is created.</returns>
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            var inflater = this.MenuInflater;
-            inflater.Inflate(Resource.Menu.activity_main_actions, menu);
+            this.MenuInflater.Inflate(Resource.Menu.activity_main_actions, menu);
             return base.OnCreateOptionsMenu(menu);
         }
 
@@ -172,8 +171,7 @@ namespace FoodSafety.Droid.Views
             {
                 var builder = new AlertDialog.Builder(new ContextThemeWrapper(this, Resource.Style.OrangeTheme));
                 builder.SetTitle("Color key");
-                var inflater = this.LayoutInflater;
-                builder.SetView(inflater.Inflate(Resource.Layout.ColorKeyAlert, null));
+                builder.SetView(this.LayoutInflater.Inflate(Resource.Layout.ColorKeyAlert, null));
                 var alert = builder.Create();
                 alert.ShowEvent += AndroidDialogUtilities.DialogShowEvent;
                 alert.Show();

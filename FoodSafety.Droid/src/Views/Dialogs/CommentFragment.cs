@@ -90,8 +90,7 @@ namespace FoodSafety.Droid.Views.Dialogs
 
             commentContainer.Focusable = !ManagerTab;
 
-            Button bt = mainView.FindViewById<Button>(Resource.Id.commentOk_mainView);
-            bt.Click += OnOkButtonClicked;
+            mainView.FindViewById<Button>(Resource.Id.commentOk_mainView).Click += OnOkButtonClicked;
 
 
             Dialog.SetTitle("Task Comment");

@@ -58,8 +58,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             //this.BindingInflate() is part of the binding extension.
             var view = this.BindingInflate(Resource.Layout.ManagerTab, null);
 
-            var dateSelect = view.FindViewById<TextView>(Resource.Id.manager_title_date_selector);
-            dateSelect.Click += DateSelect_OnClick;
+            view.FindViewById<TextView>(Resource.Id.manager_title_date_selector).Click += DateSelect_OnClick;
 
             return view;
         }
@@ -132,8 +131,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
                 menu.SetHeaderTitle("Task management options:");
 
                 // The wrapper makes the inflated menu use the app theme.
-                var inflater = new MenuInflater(new ContextThemeWrapper(Activity,Resource.Style.AppTheme));
-                inflater.Inflate(Resource.Menu.task_management_menu, menu);
+                new MenuInflater(new ContextThemeWrapper(Activity,Resource.Style.AppTheme)).Inflate(Resource.Menu.task_management_menu, menu);
             }
         }
 

@@ -64,8 +64,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             {
                 menu.SetHeaderTitle("Task management options:");
 
-                var inflater = new MenuInflater(new ContextThemeWrapper(Activity, Resource.Style.AppTheme));
-                inflater.Inflate(Resource.Menu.task_management_menu, menu);
+                new MenuInflater(new ContextThemeWrapper(Activity, Resource.Style.AppTheme)).Inflate(Resource.Menu.task_management_menu, menu);
             }
         }
 
