@@ -284,7 +284,7 @@ namespace FoodSafety.Droid.Views
             companiesErrorToken = Messenger.Subscribe<CompaniesErrorMessage>(OnCompaniesError);
             noConnectionFailToken = Messenger.SubscribeOnMainThread<ConnectionErrorMessage>(OnConnectionError);
             // Replication starts on the UI thread each time the view resumes.
-            RunOnUiThread(() => new System.Action(() => ReplicationController.Instance.StartReplicating())());
+            RunOnUiThread(() => ReplicationController.Instance.StartReplicating());
         }
 
         /// <summary>
