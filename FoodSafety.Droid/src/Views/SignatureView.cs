@@ -239,8 +239,7 @@ namespace FoodSafety.Droid.Views
                     // day.
                     string scheduledDate = SessionController.Instance.ManagerDate.ToString("yyyyMMdd");
 
-                    var categoryEntity = new CategorySignatureEntity();
-                    await categoryEntity.SendCategorySignature(SignatureViewModel.Category, encodedData, scheduledDate, SignatureViewModel.Messenger);
+                    await new CategorySignatureEntity().SendCategorySignature(SignatureViewModel.Category, encodedData, scheduledDate, SignatureViewModel.Messenger);
                     break;
                 default:
                     throw new UnsupportedOperationException();

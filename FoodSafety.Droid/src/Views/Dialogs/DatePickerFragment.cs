@@ -43,9 +43,7 @@ namespace FoodSafety.Droid.Views.Dialogs
         public void OnDateSet(DatePicker view, int year, int monthOfYear, int dayOfMonth)
         {
             // The Android month is converted back: 2 becomes March (3).
-            var selectedDate = new DateTime(year, monthOfYear + 1, dayOfMonth);
-
-            _dateSelectedHandler(selectedDate);
+            _dateSelectedHandler(new DateTime(year, monthOfYear + 1, dayOfMonth));
         }
 
         /// <summary>
