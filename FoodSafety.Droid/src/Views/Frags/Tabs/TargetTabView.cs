@@ -39,9 +39,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             var ignored = base.OnCreateView(inflater, container, savedInstanceState);
 
             //this.BindingInflate() is part of the binding extension.
-            var view = this.BindingInflate(Resource.Layout.TargetTab, null);
-
-            return view;
+            return this.BindingInflate(Resource.Layout.TargetTab, null);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -66,8 +64,7 @@ namespace FoodSafety.Droid.Views.Frags.Tabs
             {
                 menu.SetHeaderTitle("Task management options:");
 
-                var inflater = new MenuInflater(new ContextThemeWrapper(Activity, Resource.Style.AppTheme));
-                inflater.Inflate(Resource.Menu.task_management_menu, menu);
+                new MenuInflater(new ContextThemeWrapper(Activity, Resource.Style.AppTheme)).Inflate(Resource.Menu.task_management_menu, menu);
             }
         }
 
