@@ -199,7 +199,6 @@ namespace FoodSafety.Core.Services.DataConnection
 			// The ping uses a fixed appId and skips PostAsync, so no version or device details are
 			// added.
 			request.Add("appId", "TESTAPP");
-			string responseString;
 
 			try
 			{
@@ -218,8 +217,7 @@ namespace FoodSafety.Core.Services.DataConnection
 				return FailedUrlResponse().ToString();
 			}
 
-			responseString = await PostStringAsync(request.ToString());
-			return responseString;
+			return await PostStringAsync(request.ToString());
 		}
 
 
